@@ -1,0 +1,178 @@
+// Stand-in for the Unity engine's audio: written from what src/ calls, not from the engine's code. Nothing is heard;
+// sources keep what they would be playing, and every play is written to a log the host can read.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Audio;
+
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        // Seconds.
+        public float length { get; private set; }
+
+        public static AudioClip Blank(string name, float length = 1.5f)
+        {
+            return new AudioClip { name = name, length = length };
+        }
+    }
+
+    // Playback time runs on Time.unscaledTime: pausing the game by timeScale does not pause sound.
+    public class AudioSource : Behaviour
+    {
+        // One play as the host sees it: which source, which clip, at what volume and when.
+        public struct Played
+        {
+            public string source;
+            public string clip;
+            public float volume;
+            public bool oneShot;
+            public float time;
+
+            public override string ToString()
+            {
+                return (oneShot ? "one-shot " : "play ") + clip + " on " + source + " vol " + volume.ToString("0.##");
+            }
+        }
+
+        // Every Play and PlayOneShot since the last ClearLog, from all sources (the latest 1000).
+        public static readonly List<Played> Log = new List<Played>();
+
+        private float level = 1f;
+
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public AudioMixerGroup outputAudioMixerGroup { get; set; }
+
+        // Kept within 0..1.
+        public float volume
+        {
+            get { return level; }
+            set { level = Mathf.Clamp01(value); }
+        }
+
+        [NonSerialized]
+        private bool playing;
+        [NonSerialized]
+        private float startTime;
+
+        // One-shots played by this source (the latest 100).
+        [NonSerialized]
+        public List<Played> OneShots = new List<Played>();
+
+        // After Play, until Stop or, without loop, until the clip's length has passed; false while inactive.
+        public bool isPlaying
+        {
+            get
+            {
+                if (!playing || clip == null || !isActiveAndEnabled)
+                {
+                    return false;
+                }
+                return loop || Time.unscaledTime - startTime < clip.length;
+            }
+        }
+
+        public static void ClearLog()
+        {
+            Log.Clear();
+        }
+
+        private bool CanPlay()
+        {
+            if (!isActiveAndEnabled)
+            {
+                Debug.LogWarning("Can not play a disabled audio source");
+                return false;
+            }
+            return true;
+        }
+
+        private Played Record(AudioClip played, float scale, bool oneShot)
+        {
+            Played entry = new Played
+            {
+                source = gameObject.name,
+                clip = played.name,
+                volume = level * scale,
+                oneShot = oneShot,
+                time = Time.time
+            };
+            Log.Add(entry);
+            if (Log.Count > 1000)
+            {
+                Log.RemoveAt(0);
+            }
+            return entry;
+        }
+
+        public void Play()
+        {
+            if (!CanPlay())
+            {
+                return;
+            }
+            playing = clip != null;
+            startTime = Time.unscaledTime;
+            if (playing)
+            {
+                Record(clip, 1f, false);
+            }
+        }
+
+        public void Stop()
+        {
+            playing = false;
+        }
+
+        // Plays over whatever is playing; clip is left as it was.
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        {
+            if (clip == null)
+            {
+                Debug.LogWarning("PlayOneShot was called with a null AudioClip.");
+                return;
+            }
+            if (!CanPlay())
+            {
+                return;
+            }
+            OneShots.Add(Record(clip, volumeScale, true));
+            if (OneShots.Count > 100)
+            {
+                OneShots.RemoveAt(0);
+            }
+        }
+    }
+}
+
+namespace UnityEngine.Audio
+{
+    public class AudioMixerGroup : Object
+    {
+        public AudioMixer audioMixer { get; set; }
+    }
+
+    // Exposed parameters as plain numbers: whatever SetFloat stored.
+    public class AudioMixer : Object
+    {
+        public Dictionary<string, float> Values { get; } = new Dictionary<string, float>();
+
+        public bool SetFloat(string name, float value)
+        {
+            Values[name] = value;
+            return true;
+        }
+
+        // False for a name never set.
+        public bool GetFloat(string name, out float value)
+        {
+            return Values.TryGetValue(name, out value);
+        }
+
+        public bool ClearFloat(string name)
+        {
+            return Values.Remove(name);
+        }
+    }
+}

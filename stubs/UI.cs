@@ -1,0 +1,519 @@
+// Stand-in for the Unity engine's UI, event system and UnityEvent: written from what src/ calls, not from the engine's code.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    // Runtime listeners only; a clone starts with none.
+    [Serializable]
+    public class UnityEvent
+    {
+        [NonSerialized]
+        private List<UnityAction> calls;
+
+        private List<UnityAction> Calls => calls ??= new List<UnityAction>();
+
+        public int ListenerCount => Calls.Count;
+
+        public void AddListener(UnityAction call) => Calls.Add(call);
+
+        public void RemoveListener(UnityAction call) => Calls.Remove(call);
+
+        public void RemoveAllListeners() => Calls.Clear();
+
+        // Listeners added during the call run from the next Invoke on.
+        public void Invoke()
+        {
+            foreach (UnityAction call in Calls.ToArray())
+            {
+                call();
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0>
+    {
+        [NonSerialized]
+        private List<UnityAction<T0>> calls;
+
+        private List<UnityAction<T0>> Calls => calls ??= new List<UnityAction<T0>>();
+
+        public int ListenerCount => Calls.Count;
+
+        public void AddListener(UnityAction<T0> call) => Calls.Add(call);
+
+        public void RemoveListener(UnityAction<T0> call) => Calls.Remove(call);
+
+        public void RemoveAllListeners() => Calls.Clear();
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in Calls.ToArray())
+            {
+                call(arg0);
+            }
+        }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public enum EventTriggerType
+    {
+        PointerEnter,
+        PointerExit,
+        PointerDown,
+        PointerUp,
+        PointerClick,
+        Drag,
+        Drop,
+        Scroll,
+        UpdateSelected,
+        Select,
+        Deselect,
+        Move,
+        InitializePotentialDrag,
+        BeginDrag,
+        EndDrag,
+        Submit,
+        Cancel
+    }
+
+    public interface ISelectHandler
+    {
+        void OnSelect(BaseEventData eventData);
+    }
+
+    public interface IDeselectHandler
+    {
+        void OnDeselect(BaseEventData eventData);
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem)
+        {
+            currentInputModule = eventSystem != null ? eventSystem.GetComponent<BaseInputModule>() : null;
+            selectedObject = eventSystem != null ? eventSystem.currentSelectedGameObject : null;
+        }
+
+        public BaseInputModule currentInputModule { get; }
+        public GameObject selectedObject { get; set; }
+    }
+
+    public class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive()
+        {
+            return isActiveAndEnabled;
+        }
+    }
+
+    // Holds the selection. The first one awoken stays current while it is live, active and enabled.
+    public class EventSystem : UIBehaviour
+    {
+        private static EventSystem first;
+
+        [NonSerialized]
+        private GameObject selected;
+        [NonSerialized]
+        private bool selecting;
+
+        public static EventSystem current
+        {
+            get
+            {
+                List<EventSystem> live = Engine.Live<EventSystem>().Where(e => e.isActiveAndEnabled).ToList();
+                if (first == null || !live.Contains(first))
+                {
+                    first = live.FirstOrDefault();
+                }
+                return first;
+            }
+        }
+
+        public GameObject currentSelectedGameObject
+        {
+            get { return selected != null ? selected : null; }
+        }
+
+        public bool alreadySelecting => selecting;
+
+        // Deselect handlers run on the old object, then Select handlers on the new one (active, enabled components only).
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            if (selecting)
+            {
+                Debug.LogError("Attempting to select " + (selected != null ? selected.name : "null") + " while already selecting an object.");
+                return;
+            }
+            if (selected == currentSelectedGameObject)
+            {
+                return;
+            }
+            selecting = true;
+            try
+            {
+                GameObject previous = currentSelectedGameObject;
+                if (previous != null)
+                {
+                    foreach (IDeselectHandler handler in Handlers<IDeselectHandler>(previous))
+                    {
+                        handler.OnDeselect(new BaseEventData(this));
+                    }
+                }
+                this.selected = selected;
+                if (selected != null)
+                {
+                    foreach (ISelectHandler handler in Handlers<ISelectHandler>(selected))
+                    {
+                        handler.OnSelect(new BaseEventData(this));
+                    }
+                }
+            }
+            finally
+            {
+                selecting = false;
+            }
+        }
+
+        private static IEnumerable<T> Handlers<T>(GameObject go)
+        {
+            if (!go.activeInHierarchy)
+            {
+                return Enumerable.Empty<T>();
+            }
+            return go.GetComponents<Behaviour>().Where(b => b is T && b.enabled).Cast<T>().ToArray();
+        }
+
+        // Host-facing mouse click. With null: clicks empty space, so the selection is cleared.
+        // With a target: an active interactable Selectable on it becomes selected (otherwise the selection
+        // is cleared, as a press on a non-selectable does), then an active interactable Button runs onClick.
+        public static void Click(GameObject target)
+        {
+            EventSystem system = current;
+            Selectable selectable = target != null ? target.GetComponent<Selectable>() : null;
+            bool usable = selectable != null && selectable.IsActive() && selectable.IsInteractable();
+            if (system != null)
+            {
+                system.SetSelectedGameObject(usable ? target : null);
+            }
+            if (usable && selectable is Button button)
+            {
+                button.onClick.Invoke();
+            }
+        }
+    }
+
+    public class EventTrigger : MonoBehaviour, ISelectHandler, IDeselectHandler
+    {
+        [Serializable]
+        public class TriggerEvent : UnityEvent<BaseEventData>
+        {
+        }
+
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        private void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (Entry entry in triggers.ToArray())
+            {
+                if (entry.eventID == id && entry.callback != null)
+                {
+                    entry.callback.Invoke(eventData);
+                }
+            }
+        }
+
+        public virtual void OnSelect(BaseEventData eventData) => Execute(EventTriggerType.Select, eventData);
+
+        public virtual void OnDeselect(BaseEventData eventData) => Execute(EventTriggerType.Deselect, eventData);
+    }
+
+    public class BaseInputModule : UIBehaviour
+    {
+    }
+
+    // Keyboard navigation for the EventSystem on the same object, when that one is current.
+    // Up/Down (and Left/Right off a slider) move to the nearest usable Selectable that way by the main
+    // axis, ties broken by the distance on the other axis. Left/Right on a slider step its value by a
+    // tenth of its range (1 with whole numbers). Submitting is left to the game's scripts.
+    public class StandaloneInputModule : BaseInputModule
+    {
+        private void Update()
+        {
+            EventSystem system = GetComponent<EventSystem>();
+            if (system == null || system != EventSystem.current)
+            {
+                return;
+            }
+            if (Input.GetKeyDown(KeyCode.UpArrow))
+            {
+                Move(system, new Vector2(0f, 1f));
+            }
+            else if (Input.GetKeyDown(KeyCode.DownArrow))
+            {
+                Move(system, new Vector2(0f, -1f));
+            }
+            else if (Input.GetKeyDown(KeyCode.LeftArrow))
+            {
+                Move(system, new Vector2(-1f, 0f));
+            }
+            else if (Input.GetKeyDown(KeyCode.RightArrow))
+            {
+                Move(system, new Vector2(1f, 0f));
+            }
+        }
+
+        private static bool Usable(Selectable s)
+        {
+            return s != null && s.gameObject.activeInHierarchy && s.enabled && s.IsInteractable();
+        }
+
+        private static void Move(EventSystem system, Vector2 direction)
+        {
+            List<Selectable> candidates = Engine.Live<Selectable>().Where(Usable).ToList();
+            GameObject current = system.currentSelectedGameObject;
+            if (current == null)
+            {
+                if (direction.y != 0f)
+                {
+                    Selectable top = candidates.OrderByDescending(s => s.transform.position.y)
+                        .ThenBy(s => s.transform.position.x).FirstOrDefault();
+                    if (top != null)
+                    {
+                        system.SetSelectedGameObject(top.gameObject);
+                    }
+                }
+                return;
+            }
+            // As with the engine, an inactive or disabled selection does not receive the move.
+            Selectable from = current.GetComponents<Selectable>().FirstOrDefault(s => s.IsActive());
+            if (from == null)
+            {
+                return;
+            }
+            if (direction.x != 0f && from is Slider slider && slider.IsInteractable())
+            {
+                slider.Step(direction.x > 0f ? 1 : -1);
+                return;
+            }
+            Vector3 origin = current.transform.position;
+            Selectable best = null;
+            float bestMain = float.MaxValue;
+            float bestSide = float.MaxValue;
+            foreach (Selectable s in candidates)
+            {
+                if (s.gameObject == current)
+                {
+                    continue;
+                }
+                Vector3 d = s.transform.position - origin;
+                float main = direction.y != 0f ? d.y * direction.y : d.x * direction.x;
+                float side = Math.Abs(direction.y != 0f ? d.x : d.y);
+                if (main <= 1e-4f)
+                {
+                    continue;
+                }
+                if (main < bestMain - 1e-4f || (Math.Abs(main - bestMain) <= 1e-4f && side < bestSide))
+                {
+                    best = s;
+                    bestMain = main;
+                    bestSide = side;
+                }
+            }
+            if (best != null)
+            {
+                system.SetSelectedGameObject(best.gameObject);
+            }
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public class Graphic : UIBehaviour
+    {
+        public RectTransform rectTransform => transform as RectTransform ?? gameObject.AddComponent<RectTransform>();
+
+        public virtual Color color { get; set; } = Color.white;
+    }
+
+    public class MaskableGraphic : Graphic
+    {
+    }
+
+    public class Text : MaskableGraphic
+    {
+        public virtual string text { get; set; } = "";
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite { get; set; }
+    }
+
+    public class BaseMeshEffect : UIBehaviour
+    {
+    }
+
+    public class Shadow : BaseMeshEffect
+    {
+        public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
+        public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
+    }
+
+    public class Outline : Shadow
+    {
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+        public bool ignoreParentGroups { get; set; }
+    }
+
+    public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
+    {
+        public bool interactable { get; set; } = true;
+
+        // True between this object's Select and Deselect events.
+        [NonSerialized]
+        protected bool hasSelection;
+
+        public bool IsSelected => hasSelection;
+
+        // Interactable itself and not switched off by a CanvasGroup above it.
+        public virtual bool IsInteractable()
+        {
+            if (!interactable)
+            {
+                return false;
+            }
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (group.enabled && !group.interactable)
+                    {
+                        return false;
+                    }
+                    if (group.enabled && group.ignoreParentGroups)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return true;
+        }
+
+        public virtual void Select()
+        {
+            EventSystem system = EventSystem.current;
+            if (system != null && !system.alreadySelecting)
+            {
+                system.SetSelectedGameObject(gameObject);
+            }
+        }
+
+        public virtual void OnSelect(BaseEventData eventData) => hasSelection = true;
+
+        public virtual void OnDeselect(BaseEventData eventData) => hasSelection = false;
+    }
+
+    public class Button : Selectable
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+    }
+
+    // The value stays within minValue..maxValue (rounded with wholeNumbers); onValueChanged runs only on a change.
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        private float minimum;
+        private float maximum = 1f;
+        private bool whole;
+        private float current;
+
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+        public float minValue
+        {
+            get { return minimum; }
+            set { minimum = value; Set(current, true); }
+        }
+
+        public float maxValue
+        {
+            get { return maximum; }
+            set { maximum = value; Set(current, true); }
+        }
+
+        public bool wholeNumbers
+        {
+            get { return whole; }
+            set { whole = value; Set(current, true); }
+        }
+
+        public virtual float value
+        {
+            get { return current; }
+            set { Set(value, true); }
+        }
+
+        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
+
+        // One keyboard step: a tenth of the range, or 1 with whole numbers.
+        public void Step(int direction)
+        {
+            float size = whole ? 1f : (maximum - minimum) * 0.1f;
+            Set(value + size * direction, true);
+        }
+
+        private void Set(float input, bool notify)
+        {
+            float next = Mathf.Clamp(input, Math.Min(minimum, maximum), Math.Max(minimum, maximum));
+            if (whole)
+            {
+                next = (float)Math.Round(next);
+            }
+            if (current == next)
+            {
+                return;
+            }
+            current = next;
+            if (notify)
+            {
+                onValueChanged.Invoke(next);
+            }
+        }
+    }
+}
