@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Utage;
 
-static class MenuScenes
+public static class MenuScenes
 {
     // The story index the stage's GameManager.jumpBookmarkIndex names: the lines after the stage.
     public const int JumpBookmarkIndex = 5;

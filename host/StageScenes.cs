@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
 
-static class StageScenes
+public static class StageScenes
 {
     // The Main Camera (orthographic, size 5, at z -10) on the 16:9 screen sees x -8.9..8.9 and y -5..5.
     const float ViewSize = 5f;
@@ -253,6 +253,7 @@ static class StageScenes
     static GameObject MakeEnemy(string name, EnemyMovement.MovementType type, int hitPoints, float speed, float size)
     {
         GameObject enemy = Build.Prefab(name, "Enemy", "Enemy");
+        // No gravity: enemies ignore the ground's collisions, so they fly.
         Body(enemy, name, size, size, 0f);
         RuntimeAnimatorController animation = new RuntimeAnimatorController { name = name + "Animation" };
         enemy.AddComponent<Animator>().runtimeAnimatorController = animation;

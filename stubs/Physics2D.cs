@@ -358,17 +358,9 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        // One physics step, run by the engine after each FixedUpdate: move bodies, then report new overlaps.
+        // One physics step, run by the engine after each FixedUpdate: find new overlaps, move bodies, then report.
         internal static void Simulate(float dt)
         {
-            foreach (Rigidbody2D body in Engine.Live<Rigidbody2D>())
-            {
-                if (body.simulated && body.gameObject.activeInHierarchy)
-                {
-                    body.Step(dt);
-                }
-            }
-
             List<Collider2D> colliders = new List<Collider2D>();
             foreach (Collider2D collider in Engine.Live<Collider2D>())
             {
@@ -408,6 +400,16 @@ namespace UnityEngine
                 }
             }
             touching = now;
+
+            // Bodies move after the overlaps are found, so contacts are where the game's code left its
+            // objects; with no collision response, a body held by the code (on the ground) is found there.
+            foreach (Rigidbody2D body in Engine.Live<Rigidbody2D>())
+            {
+                if (body.simulated && body.gameObject.activeInHierarchy)
+                {
+                    body.Step(dt);
+                }
+            }
 
             // Messages go out after the step, so handlers may change the world freely.
             foreach ((Collider2D a, Collider2D b, bool trigger, Vector2 point) in begun)
