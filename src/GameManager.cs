@@ -237,8 +237,7 @@ public class GameManager : MonoBehaviour
 
     void ClearEnemyBullets()
     {
-        // The tag match is case-sensitive, so only objects tagged exactly Enemybullet are removed.
-        GameObject[] bullets = GameObject.FindGameObjectsWithTag("Enemybullet");
+        GameObject[] bullets = GameObject.FindGameObjectsWithTag("EnemyBullet");
         foreach (GameObject bullet in bullets)
         {
             Destroy(bullet);
