@@ -65,6 +65,7 @@ namespace UnityEngine
             fixedTimeLeft = 0f;
             FrameCount = 0;
             Time.Reset();
+            Random.InitState(0);
             Input.Reset();
             Physics2D.Reset();
             Application.QuitRequested = false;
@@ -381,6 +382,7 @@ namespace UnityEngine
                 }
                 go.destroyed = true;
                 go.transform.SetParent(null, false);
+                go.transform.destroyed = true;
                 objects.Remove(go);
             }
             else if (target is Component component)

@@ -563,12 +563,12 @@ namespace UnityEngine
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
     }
 
-    // One shared generator behind all random calls; InitState reseeds it.
+    // One shared generator behind all random calls; the engine reseeds it on a reset, so a run repeats.
     public static class Random
     {
-        static System.Random rng = new System.Random();
+        static System.Random rng = new System.Random(0);
 
-        public static void InitState(int seed)
+        internal static void InitState(int seed)
         {
             rng = new System.Random(seed);
         }

@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class ContinueTests : GameTest
+{
+    private static List<Button> BookmarkButtons()
+    {
+        return GameObject.Find("BookmarkList").GetComponentsInChildren<Button>().ToList();
+    }
+
+    private static Vector2 Slot(int i)
+    {
+        return new Vector2(-300 + 150 * (i % 5), 200 - 100 * (i / 5));
+    }
+
+    [Fact]
+    public void OneStageButtonPerBookmarkFiveToARowAndChoosingOneStartsTheStoryThere()
+    {
+        PlayerPrefs.SetString("Bookmarks", "3,8,9,10,11,12,5");
+        PlayerPrefs.SetInt("LastScore", 700);
+        Load("ContinueScene");
+        List<Button> buttons = BookmarkButtons();
+        Assert.Equal(7, buttons.Count);
+        for (int i = 0; i < buttons.Count; i++)
+        {
+            Assert.Equal("STAGE " + (i + 1), buttons[i].GetComponentInChildren<Text>().text);
+            Assert.Equal(Slot(i), buttons[i].GetComponent<RectTransform>().anchoredPosition);
+        }
+
+        // Up from the Title button reaches the nearest button of the second row: the seventh, bookmark 5.
+        Run("press UpArrow", "press X");
+        Assert.Equal(5, PlayerPrefs.GetInt("SelectedBookmark"));
+        Assert.False(PlayerPrefs.HasKey("LastScore"));
+        Run("frames 70");
+        Assert.Equal("story", SceneManager.GetActiveScene().name);
+        Run("frames 110");
+        Assert.Equal("The sky is clear again. \nFor now.", GameObject.Find("DialogueText").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void ResetClearsTheBookmarksAndTitleGoesBack()
+    {
+        PlayerPrefs.SetString("Bookmarks", "3");
+        Load("ContinueScene");
+        Assert.Single(BookmarkButtons());
+        Run("click ResetButton");
+        Assert.False(PlayerPrefs.HasKey("Bookmarks"));
+        Assert.False(PlayerPrefs.HasKey("SelectedBookmark"));
+        Run("frames 70");
+        Assert.Equal("ContinueScene", SceneManager.GetActiveScene().name);
+        Assert.Empty(BookmarkButtons());
+
+        Run("click TitleButton", "frames 70");
+        Assert.Equal("Title", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void BookmarkSelectorResetsTheSelectionWhenContinueOpens()
+    {
+        PlayerPrefs.SetInt("SelectedBookmark", 4);
+        Load("ContinueScene");
+        Assert.Equal(0, PlayerPrefs.GetInt("SelectedBookmark", -1));
+    }
+
+    [Fact]
+    public void WanderingEnemyMovesAndStaysOnScreen()
+    {
+        Load("ContinueScene");
+        WanderingEnemy enemy = Object.FindObjectOfType<WanderingEnemy>();
+        Vector3 start = enemy.transform.position;
+        // Fast enough to reach an edge many times over.
+        enemy.speed = 3000f;
+        for (int frame = 0; frame < 180; frame++)
+        {
+            Run("frames 1");
+            Vector3 p = enemy.transform.position;
+            Assert.InRange(p.x, -961f, 961f);
+            Assert.InRange(p.y, -541f, 541f);
+        }
+        Assert.True(Vector3.Distance(start, enemy.transform.position) > 100f);
+    }
+
+    [Fact]
+    public void AButtonPrefabWithoutTextOrButtonLogsErrorsAndTheListIsStillLaidOut()
+    {
+        PlayerPrefs.SetString("Bookmarks", "3,5");
+        Load("ContinueScene");
+        List<GameObject> made = null;
+        string log = StoryTests.Logged(() =>
+        {
+            Run("scene ContinueScene");
+            GameObject bare = Engine.NewPrefab("BareBookmarkButton");
+            bare.AddComponent<RectTransform>();
+            bare.AddComponent<Image>();
+            Object.FindObjectOfType<ContinueSceneManager>().bookmarkButtonPrefab = bare;
+            Run("frames 5");
+            made = Object.FindObjectsOfType<Image>().Select(image => image.gameObject)
+                .Where(go => go.name.StartsWith("BareBookmarkButton")).ToList();
+        });
+        Assert.Contains("Text or TextMeshProUGUI component not found", log);
+        Assert.Contains("Button component not found", log);
+        Assert.Equal(new[] { Slot(0), Slot(1) }, made.Select(go => go.GetComponent<RectTransform>().anchoredPosition));
+        Assert.NotNull(Object.FindObjectOfType<WanderingEnemy>());
+    }
+
+    [Fact]
+    public void BookmarkManagerMergesSkipsUnparsablePiecesAndClears()
+    {
+        BookmarkManager.ClearBookmarks();
+        PlayerPrefs.SetString("Bookmarks", "4,x,,2,1.5");
+        Assert.Equal(new List<int> { 4, 2 }, BookmarkManager.LoadBookmarks());
+
+        BookmarkManager.SaveBookmarks(new List<int> { 2, 7 });
+        BookmarkManager.AddBookmark(0);
+        BookmarkManager.AddBookmark(4);
+        BookmarkManager.AddBookmark(8);
+        Assert.Equal("4,2,7,8", PlayerPrefs.GetString("Bookmarks"));
+
+        BookmarkManager.ClearBookmarks();
+        Assert.False(PlayerPrefs.HasKey("Bookmarks"));
+        Assert.Empty(BookmarkManager.LoadBookmarks());
+    }
+}
