@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's audio: written from what src/ calls, not from the engine's code. Nothing is heard;
-// sources keep what they would be playing, and every play is written to a log the host can read.
+// sources keep what they would be playing.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Audio;
@@ -20,24 +20,6 @@ namespace UnityEngine
     // Playback time runs on Time.unscaledTime: pausing the game by timeScale does not pause sound.
     public class AudioSource : Behaviour
     {
-        // One play as the host sees it: which source, which clip, at what volume and when.
-        public struct Played
-        {
-            public string source;
-            public string clip;
-            public float volume;
-            public bool oneShot;
-            public float time;
-
-            public override string ToString()
-            {
-                return (oneShot ? "one-shot " : "play ") + clip + " on " + source + " vol " + volume.ToString("0.##");
-            }
-        }
-
-        // Every Play and PlayOneShot since the last ClearLog, from all sources (the latest 1000).
-        public static readonly List<Played> Log = new List<Played>();
-
         private float level = 1f;
 
         public AudioClip clip { get; set; }
@@ -56,10 +38,6 @@ namespace UnityEngine
         [NonSerialized]
         private float startTime;
 
-        // One-shots played by this source (the latest 100).
-        [NonSerialized]
-        public List<Played> OneShots = new List<Played>();
-
         // After Play, until Stop or, without loop, until the clip's length has passed; false while inactive.
         public bool isPlaying
         {
@@ -73,11 +51,6 @@ namespace UnityEngine
             }
         }
 
-        public static void ClearLog()
-        {
-            Log.Clear();
-        }
-
         private bool CanPlay()
         {
             if (!isActiveAndEnabled)
@@ -88,24 +61,6 @@ namespace UnityEngine
             return true;
         }
 
-        private Played Record(AudioClip played, float scale, bool oneShot)
-        {
-            Played entry = new Played
-            {
-                source = gameObject.name,
-                clip = played.name,
-                volume = level * scale,
-                oneShot = oneShot,
-                time = Time.time
-            };
-            Log.Add(entry);
-            if (Log.Count > 1000)
-            {
-                Log.RemoveAt(0);
-            }
-            return entry;
-        }
-
         public void Play()
         {
             if (!CanPlay())
@@ -114,10 +69,6 @@ namespace UnityEngine
             }
             playing = clip != null;
             startTime = Time.unscaledTime;
-            if (playing)
-            {
-                Record(clip, 1f, false);
-            }
         }
 
         public void Stop()
@@ -133,15 +84,7 @@ namespace UnityEngine
                 Debug.LogWarning("PlayOneShot was called with a null AudioClip.");
                 return;
             }
-            if (!CanPlay())
-            {
-                return;
-            }
-            OneShots.Add(Record(clip, volumeScale, true));
-            if (OneShots.Count > 100)
-            {
-                OneShots.RemoveAt(0);
-            }
+            CanPlay();
         }
     }
 }
@@ -168,11 +111,6 @@ namespace UnityEngine.Audio
         public bool GetFloat(string name, out float value)
         {
             return Values.TryGetValue(name, out value);
-        }
-
-        public bool ClearFloat(string name)
-        {
-            return Values.Remove(name);
         }
     }
 }

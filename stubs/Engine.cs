@@ -105,15 +105,9 @@ namespace UnityEngine
             }
         }
 
-        internal static Scene SceneOf(GameObject go)
-        {
-            int handle = go.Root.sceneHandle;
-            return new Scene(loaded.TryGetValue(handle, out string name) ? name : "", handle);
-        }
-
         internal static Scene ActiveScene
         {
-            get { return new Scene(loaded.TryGetValue(activeHandle, out string name) ? name : "", activeHandle); }
+            get { return new Scene(loaded.TryGetValue(activeHandle, out string name) ? name : ""); }
         }
 
         public static void RunFrames(int count)
@@ -589,12 +583,9 @@ namespace UnityEngine.SceneManagement
 
     public struct Scene
     {
-        internal readonly int handle;
-
-        internal Scene(string name, int handle)
+        internal Scene(string name)
         {
             this.name = name;
-            this.handle = handle;
         }
 
         public string name { get; }

@@ -87,15 +87,6 @@ namespace UnityEngine
             }
         }
 
-        public Bounds bounds
-        {
-            get
-            {
-                GetBox(out Vector2 min, out Vector2 max);
-                return new Bounds((Vector3)((min + max) / 2f), (Vector3)(max - min));
-            }
-        }
-
         // World-space axis-aligned box; a plain collider is a point at its position.
         internal virtual void GetBox(out Vector2 min, out Vector2 max)
         {
@@ -136,39 +127,19 @@ namespace UnityEngine
     {
         // Settings only: nothing here changes how bodies move.
         public float rotationalOffset;
-        public float surfaceArc = 180f;
-    }
-
-    public struct ContactPoint2D
-    {
-        internal ContactPoint2D(Vector2 point)
-        {
-            this.point = point;
-        }
-
-        public Vector2 point { get; }
     }
 
     // What one side of a contact is told about the other side.
     public class Collision2D
     {
-        internal Collision2D(Collider2D self, Collider2D other, Vector2 point)
+        internal Collision2D(Collider2D other)
         {
             collider = other;
-            otherCollider = self;
             rigidbody = other.attachedRigidbody;
-            Rigidbody2D ownBody = self.attachedRigidbody;
-            Vector2 otherVelocity = rigidbody != null ? rigidbody.velocity : Vector2.zero;
-            Vector2 ownVelocity = ownBody != null ? ownBody.velocity : Vector2.zero;
-            relativeVelocity = otherVelocity - ownVelocity;
-            contacts = new[] { new ContactPoint2D(point) };
         }
 
         public Collider2D collider { get; }
-        public Collider2D otherCollider { get; }
         public Rigidbody2D rigidbody { get; }
-        public Vector2 relativeVelocity { get; }
-        public ContactPoint2D[] contacts { get; }
 
         // The other body's object, or the other collider's when it has no body.
         public GameObject gameObject
@@ -371,7 +342,7 @@ namespace UnityEngine
             }
 
             Dictionary<(int, int), bool> now = new Dictionary<(int, int), bool>();
-            List<(Collider2D a, Collider2D b, bool trigger, Vector2 point)> begun = new List<(Collider2D, Collider2D, bool, Vector2)>();
+            List<(Collider2D a, Collider2D b, bool trigger)> begun = new List<(Collider2D, Collider2D, bool)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
@@ -392,10 +363,7 @@ namespace UnityEngine
                     now[key] = trigger;
                     if (!touching.TryGetValue(key, out bool wasTrigger) || wasTrigger != trigger)
                     {
-                        // The contact point is the middle of the shared area.
-                        Vector2 point = new Vector2(Math.Max(aMin.x, bMin.x) + Math.Min(aMax.x, bMax.x),
-                            Math.Max(aMin.y, bMin.y) + Math.Min(aMax.y, bMax.y)) / 2f;
-                        begun.Add((a, b, trigger, point));
+                        begun.Add((a, b, trigger));
                     }
                 }
             }
@@ -412,10 +380,10 @@ namespace UnityEngine
             }
 
             // Messages go out after the step, so handlers may change the world freely.
-            foreach ((Collider2D a, Collider2D b, bool trigger, Vector2 point) in begun)
+            foreach ((Collider2D a, Collider2D b, bool trigger) in begun)
             {
-                Report(a, b, trigger, point);
-                Report(b, a, trigger, point);
+                Report(a, b, trigger);
+                Report(b, a, trigger);
             }
         }
 
@@ -442,13 +410,13 @@ namespace UnityEngine
         }
 
         // Tells the side `self` about `other`: its own object, and its body's object if that is another one.
-        private static void Report(Collider2D self, Collider2D other, bool trigger, Vector2 point)
+        private static void Report(Collider2D self, Collider2D other, bool trigger)
         {
             if (self == null || other == null)
             {
                 return;
             }
-            object argument = trigger ? other : new Collision2D(self, other, point);
+            object argument = trigger ? other : new Collision2D(other);
             string message = trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D";
             Engine.Send(self.gameObject, message, argument);
             Rigidbody2D body = self.attachedRigidbody;

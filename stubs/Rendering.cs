@@ -7,23 +7,15 @@ namespace UnityEngine
 {
     public class Sprite : Object
     {
-        public const float PixelsPerUnit = 100f;
-
         // Local bounds in world units, centred on the pivot.
         public Bounds bounds { get; private set; }
-
-        // Size in pixels.
-        public Rect rect { get; private set; }
-
-        public float pixelsPerUnit => PixelsPerUnit;
 
         public static Sprite Blank(string name, float width = 1f, float height = 1f)
         {
             return new Sprite
             {
                 name = name,
-                bounds = new Bounds(Vector3.zero, new Vector3(width, height, 0f)),
-                rect = new Rect(0f, 0f, width * PixelsPerUnit, height * PixelsPerUnit)
+                bounds = new Bounds(Vector3.zero, new Vector3(width, height, 0f))
             };
         }
     }
@@ -44,12 +36,6 @@ namespace UnityEngine
         }
 
         public Color color { get; set; } = Color.white;
-
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
-        }
 
         public void SetTextureOffset(string name, Vector2 value)
         {
@@ -100,7 +86,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
 
         // The sprite's box scaled by the object's world scale and moved to its position (rotation ignored).
         public override Bounds bounds
@@ -128,21 +113,13 @@ namespace UnityEngine
     {
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        // Triggers set and not yet reset, and every trigger set, in order.
+        // Triggers set since the last rebind.
         [NonSerialized]
         public HashSet<string> PendingTriggers = new HashSet<string>();
-        [NonSerialized]
-        public List<string> TriggerLog = new List<string>();
 
         public void SetTrigger(string name)
         {
             PendingTriggers.Add(name);
-            TriggerLog.Add(name);
-        }
-
-        public void ResetTrigger(string name)
-        {
-            PendingTriggers.Remove(name);
         }
 
         // Back to the default state: parameters cleared.
@@ -157,7 +134,7 @@ namespace UnityEngine
         }
     }
 
-    // Plays from the start unless stopped; no particles are made.
+    // No particles are made.
     public class ParticleSystem : Component
     {
         [Serializable]
@@ -178,13 +155,6 @@ namespace UnityEngine
                 constantMax = max;
             }
 
-            public float constant
-            {
-                get { return constantMax; }
-                set { constantMin = value; constantMax = value; }
-            }
-
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         // A view onto the system's settings; writes go straight to the system.
@@ -206,21 +176,10 @@ namespace UnityEngine
 
         private MinMaxCurve startSize = new MinMaxCurve(1f);
 
-        [NonSerialized]
-        private bool stopped;
-
         public MainModule main => new MainModule(this);
-
-        public bool isPlaying => !stopped && gameObject.activeInHierarchy;
 
         public void Play()
         {
-            stopped = false;
-        }
-
-        public void Stop()
-        {
-            stopped = true;
         }
     }
 

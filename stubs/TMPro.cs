@@ -1,7 +1,6 @@
 // Stand-in for TextMeshPro's text and dropdown components: written from what src/ calls, not from the package's code.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
@@ -10,7 +9,6 @@ namespace TMPro
     public class TMP_Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public float fontSize { get; set; } = 36f;
     }
 
     public class TextMeshProUGUI : TMP_Text
@@ -49,26 +47,10 @@ namespace TMPro
         public int value
         {
             get { return current; }
-            set { Set(value, true); }
+            set { Set(value); }
         }
 
-        public void SetValueWithoutNotify(int input) => Set(input, false);
-
-        public void AddOptions(List<string> texts)
-        {
-            foreach (string text in texts)
-            {
-                options.Add(new OptionData(text));
-            }
-        }
-
-        public void ClearOptions()
-        {
-            options.Clear();
-            current = placeholder != null ? -1 : 0;
-        }
-
-        private void Set(int input, bool notify)
+        private void Set(int input)
         {
             int next = Math.Max(placeholder != null ? -1 : 0, Math.Min(input, options.Count - 1));
             if (next == current)
@@ -76,10 +58,7 @@ namespace TMPro
                 return;
             }
             current = next;
-            if (notify)
-            {
-                onValueChanged.Invoke(next);
-            }
+            onValueChanged.Invoke(next);
         }
     }
 }

@@ -21,13 +21,7 @@ namespace UnityEngine.Events
 
         private List<UnityAction> Calls => calls ??= new List<UnityAction>();
 
-        public int ListenerCount => Calls.Count;
-
         public void AddListener(UnityAction call) => Calls.Add(call);
-
-        public void RemoveListener(UnityAction call) => Calls.Remove(call);
-
-        public void RemoveAllListeners() => Calls.Clear();
 
         // Listeners added during the call run from the next Invoke on.
         public void Invoke()
@@ -47,13 +41,7 @@ namespace UnityEngine.Events
 
         private List<UnityAction<T0>> Calls => calls ??= new List<UnityAction<T0>>();
 
-        public int ListenerCount => Calls.Count;
-
         public void AddListener(UnityAction<T0> call) => Calls.Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => Calls.Remove(call);
-
-        public void RemoveAllListeners() => Calls.Clear();
 
         public void Invoke(T0 arg0)
         {
@@ -69,23 +57,9 @@ namespace UnityEngine.EventSystems
 {
     public enum EventTriggerType
     {
-        PointerEnter,
-        PointerExit,
-        PointerDown,
-        PointerUp,
         PointerClick,
-        Drag,
-        Drop,
-        Scroll,
-        UpdateSelected,
         Select,
-        Deselect,
-        Move,
-        InitializePotentialDrag,
-        BeginDrag,
-        EndDrag,
-        Submit,
-        Cancel
+        Deselect
     }
 
     public interface ISelectHandler
@@ -100,14 +74,6 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem)
-        {
-            currentInputModule = eventSystem != null ? eventSystem.GetComponent<BaseInputModule>() : null;
-            selectedObject = eventSystem != null ? eventSystem.currentSelectedGameObject : null;
-        }
-
-        public BaseInputModule currentInputModule { get; }
-        public GameObject selectedObject { get; set; }
     }
 
     public class UIBehaviour : MonoBehaviour
@@ -146,8 +112,6 @@ namespace UnityEngine.EventSystems
             get { return selected != null ? selected : null; }
         }
 
-        public bool alreadySelecting => selecting;
-
         // Deselect handlers run on the old object, then Select handlers on the new one (active, enabled components only).
         public void SetSelectedGameObject(GameObject selected)
         {
@@ -168,7 +132,7 @@ namespace UnityEngine.EventSystems
                 {
                     foreach (IDeselectHandler handler in Handlers<IDeselectHandler>(previous))
                     {
-                        handler.OnDeselect(new BaseEventData(this));
+                        handler.OnDeselect(new BaseEventData());
                     }
                 }
                 this.selected = selected;
@@ -176,7 +140,7 @@ namespace UnityEngine.EventSystems
                 {
                     foreach (ISelectHandler handler in Handlers<ISelectHandler>(selected))
                     {
-                        handler.OnSelect(new BaseEventData(this));
+                        handler.OnSelect(new BaseEventData());
                     }
                 }
             }
@@ -253,7 +217,7 @@ namespace UnityEngine.EventSystems
     // Keyboard navigation for the EventSystem on the same object, when that one is current.
     // Up/Down (and Left/Right off a slider) move to the nearest usable Selectable that way by the main
     // axis, ties broken by the distance on the other axis. Left/Right on a slider step its value by a
-    // tenth of its range (1 with whole numbers). Submitting is left to the game's scripts.
+    // tenth of its range. Submitting is left to the game's scripts.
     public class StandaloneInputModule : BaseInputModule
     {
         private void Update()
@@ -388,8 +352,6 @@ namespace UnityEngine.UI
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 
     public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
@@ -399,8 +361,6 @@ namespace UnityEngine.UI
         // True between this object's Select and Deselect events.
         [NonSerialized]
         protected bool hasSelection;
-
-        public bool IsSelected => hasSelection;
 
         // Interactable itself and not switched off by a CanvasGroup above it.
         public virtual bool IsInteractable()
@@ -417,22 +377,9 @@ namespace UnityEngine.UI
                     {
                         return false;
                     }
-                    if (group.enabled && group.ignoreParentGroups)
-                    {
-                        return true;
-                    }
                 }
             }
             return true;
-        }
-
-        public virtual void Select()
-        {
-            EventSystem system = EventSystem.current;
-            if (system != null && !system.alreadySelecting)
-            {
-                system.SetSelectedGameObject(gameObject);
-            }
         }
 
         public virtual void OnSelect(BaseEventData eventData) => hasSelection = true;
@@ -450,7 +397,7 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
-    // The value stays within minValue..maxValue (rounded with wholeNumbers); onValueChanged runs only on a change.
+    // The value stays within minValue..maxValue; onValueChanged runs only on a change.
     public class Slider : Selectable
     {
         [Serializable]
@@ -460,7 +407,6 @@ namespace UnityEngine.UI
 
         private float minimum;
         private float maximum = 1f;
-        private bool whole;
         private float current;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
@@ -468,52 +414,37 @@ namespace UnityEngine.UI
         public float minValue
         {
             get { return minimum; }
-            set { minimum = value; Set(current, true); }
+            set { minimum = value; Set(current); }
         }
 
         public float maxValue
         {
             get { return maximum; }
-            set { maximum = value; Set(current, true); }
-        }
-
-        public bool wholeNumbers
-        {
-            get { return whole; }
-            set { whole = value; Set(current, true); }
+            set { maximum = value; Set(current); }
         }
 
         public virtual float value
         {
             get { return current; }
-            set { Set(value, true); }
+            set { Set(value); }
         }
 
-        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
-
-        // One keyboard step: a tenth of the range, or 1 with whole numbers.
+        // One keyboard step: a tenth of the range.
         public void Step(int direction)
         {
-            float size = whole ? 1f : (maximum - minimum) * 0.1f;
-            Set(value + size * direction, true);
+            float size = (maximum - minimum) * 0.1f;
+            Set(value + size * direction);
         }
 
-        private void Set(float input, bool notify)
+        private void Set(float input)
         {
             float next = Mathf.Clamp(input, Math.Min(minimum, maximum), Math.Max(minimum, maximum));
-            if (whole)
-            {
-                next = (float)Math.Round(next);
-            }
             if (current == next)
             {
                 return;
             }
             current = next;
-            if (notify)
-            {
-                onValueChanged.Invoke(next);
-            }
+            onValueChanged.Invoke(next);
         }
     }
 }

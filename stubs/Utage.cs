@@ -11,9 +11,6 @@ namespace Utage
 
     public class AdvEngine : MonoBehaviour
     {
-        // Played by StartGame() when set.
-        public string startLabel = "";
-
         public bool IsStarted { get; private set; }
 
         // The label last played, or null.
@@ -23,17 +20,6 @@ namespace Utage
         {
             IsStarted = true;
             Debug.Log("AdvEngine: start game");
-            if (!string.IsNullOrEmpty(startLabel))
-            {
-                JumpScenario(startLabel);
-            }
-        }
-
-        public void StartGame(string scenarioLabel)
-        {
-            IsStarted = true;
-            Debug.Log("AdvEngine: start game");
-            JumpScenario(scenarioLabel);
         }
 
         public void JumpScenario(string label)

@@ -90,7 +90,7 @@ public class ContinueTests : GameTest
         PlayerPrefs.SetString("Bookmarks", "3,5");
         Load("ContinueScene");
         List<GameObject> made = null;
-        string log = StoryTests.Logged(() =>
+        string log = Logged(() =>
         {
             Run("scene ContinueScene");
             GameObject bare = Engine.NewPrefab("BareBookmarkButton");

@@ -83,7 +83,7 @@ public class EnemyTests : GameTest
         GameObject prefab = Walker();
         UnityEngine.Object.DestroyImmediate(prefab.GetComponent<SoundEffectPlayer>());
         Enemy enemy = UnityEngine.Object.Instantiate(prefab, new Vector3(3f, -2.5f, 0f), Quaternion.identity).GetComponent<Enemy>();
-        string log = StageItemsTests.Logged(() => Run("frames 1"));
+        string log = Logged(() => Run("frames 1"));
         Assert.Contains("Error: SoundEffectPlayer component is missing on Walker(Clone)", log);
         enemy.TakeDamage(Vector2.right);
         enemy.TakeDamage(Vector2.right);
@@ -134,7 +134,7 @@ public class EnemyTests : GameTest
     [InlineData("animator", "Animator component is missing!", 1)]
     public void AShooterMissingAPartLogsItAndFiresOnlyIfItCan(string missing, string error, int bullets)
     {
-        string log = StageItemsTests.Logged(() =>
+        string log = Logged(() =>
         {
             EnemyShooting shooting = Shooter(Pattern.Straight, missing == "animator");
             if (missing == "bullet")
@@ -179,19 +179,5 @@ public class EnemyTests : GameTest
     static GameObject Walker()
     {
         return UnityEngine.Object.FindObjectOfType<EnemyManager>().enemyWaves[0].enemyPrefab;
-    }
-
-    static Transform[] Named(string name)
-    {
-        return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name).ToArray();
-    }
-
-    static bool RunUntil(Func<bool> done, int frames)
-    {
-        for (int i = 0; i < frames && !done(); i++)
-        {
-            Run("frames 1");
-        }
-        return done();
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -22,5 +25,37 @@ public abstract class GameTest
         {
             Program.Run(command);
         }
+    }
+
+    // What the game logs while the action runs.
+    protected static string Logged(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
+    // Runs frames until done holds or the frames run out.
+    protected static bool RunUntil(Func<bool> done, int frames)
+    {
+        for (int i = 0; i < frames && !done(); i++)
+        {
+            Run("frames 1");
+        }
+        return done();
+    }
+
+    protected static Transform[] Named(string name)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name).ToArray();
     }
 }

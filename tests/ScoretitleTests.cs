@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -56,17 +54,7 @@ public class ScoretitleTests : GameTest
         Assert.Equal(300, PlayerPrefs.GetInt("LastScore"));
 
         Load("Scoretitle");
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            Run("click ResetGameButton", "frames 1");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("Error: GameManager not found!", output.ToString());
+        string log = Logged(() => Run("click ResetGameButton", "frames 1"));
+        Assert.Contains("Error: GameManager not found!", log);
     }
 }

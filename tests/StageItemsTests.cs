@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -191,39 +190,9 @@ public class StageItemsTests : GameTest
         Assert.True(blocks.activeSelf);
     }
 
-    static Transform[] Named(string name)
-    {
-        return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name).ToArray();
-    }
-
-    static bool RunUntil(Func<bool> done, int frames)
-    {
-        for (int i = 0; i < frames && !done(); i++)
-        {
-            Run("frames 1");
-        }
-        return done();
-    }
-
     static void Touch(GameObject item)
     {
         item.transform.position = GameManager.instance.playerInstance.transform.position;
         Run("frames 2");
-    }
-
-    internal static string Logged(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -238,15 +236,6 @@ public class StageTests : GameTest
         return GameObject.Find("LifePanel").transform.Cast<Transform>().Count(icon => icon.gameObject.activeSelf);
     }
 
-    static bool RunUntil(Func<bool> done, int frames)
-    {
-        for (int i = 0; i < frames && !done(); i++)
-        {
-            Run("frames 1");
-        }
-        return done();
-    }
-
     // Enemies spawned this frame have not started yet, hence the frame first.
     static void KillAll()
     {
@@ -268,21 +257,5 @@ public class StageTests : GameTest
         Run("frames 1");
         UnityEngine.Object.Destroy(enemy);
         Run("frames 40");
-    }
-
-    static string Logged(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -7,23 +6,6 @@ using Xunit;
 
 public class StoryTests : GameTest
 {
-    // What the game logs while the action runs.
-    internal static string Logged(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
-    }
-
     private static string Shown()
     {
         return GameObject.Find("DialogueText").GetComponent<Text>().text;

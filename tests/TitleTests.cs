@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -14,22 +13,6 @@ public class TitleTests : GameTest, IDisposable
     public void Dispose()
     {
         TitleScreenManager.scenarioLabel = null;
-    }
-
-    private static string Output(params string[] commands)
-    {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
-        {
-            Run(commands);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return output.ToString();
     }
 
     private static Vector3 Position(string name)
@@ -177,7 +160,7 @@ public class TitleTests : GameTest, IDisposable
     {
         Load("Title");
         Run("click OptionsButton");
-        string opened = Output("click FxLinkButton", "click FreeLinkButton");
+        string opened = Logged(() => Run("click FxLinkButton", "click FreeLinkButton"));
         Assert.Contains("Open URL: https://assetstore.unity.com/lists/videogamefx-22686", opened);
         Assert.Contains("Open URL: https://assetstore.unity.com/lists/list-93551", opened);
 
