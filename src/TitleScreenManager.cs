@@ -219,15 +219,14 @@ public class TitleScreenManager : MonoBehaviour
             HandleButtonSelection();
         }
 
-        // アクティブなシーンがTitleScreenであることを確認
-    if (SceneManager.GetActiveScene().name == "TitleScreen")
+        // アクティブなシーンがTitleであることを確認
+    if (SceneManager.GetActiveScene().name == "Title")
     {
 
            // EventSystemがnullでない場合
         if (EventSystem.current != null)
         {
-            // Fire1 submits only when the active scene is named "TitleScreen"; X works in any
-            // scene.
+            // Fire1 submits only while the active scene is Title; X works in any scene.
             if (Input.GetButtonDown("Fire1"))
             {
                 Debug.Log("Fire1ボタンが押されました");

@@ -39,7 +39,7 @@ public class TitleTests : GameTest, IDisposable
         Assert.Equal("ContinueScene", SceneManager.GetActiveScene().name);
 
         Load("Title");
-        Run("press DownArrow", "press DownArrow", "press X", "frames 100");
+        Run("press DownArrow", "press DownArrow", "button Fire1", "frames 100");
         Assert.True(Application.QuitRequested);
     }
 
