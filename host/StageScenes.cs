@@ -30,33 +30,56 @@ public static class StageScenes
         Engine.RegisterScene("BossRUSH", BuildBossRush);
     }
 
-    // Two waves: walkers, then flyers.
+    // Six waves, each kind of enemy with its own pattern: walkers, flyers, chargers with height-matchers,
+    // a random mover with a stop-and-fire gunner, dashers with flinching chargers, then ground creepers.
     static void BuildStage1()
     {
-        EnemyManager manager = BuildStage("Stage1", 2);
-        GameObject walker = MakeEnemy("Walker", EnemyMovement.MovementType.TypeA, 2, 1.5f, 1f);
-        GameObject flyer = MakeEnemy("Flyer", EnemyMovement.MovementType.TypeB, 2, 2f, 1f);
+        EnemyManager manager = BuildStage("Stage1", 6);
+        GameObject walker = MakeEnemy("Walker", EnemyMovement.MovementType.TypeA, EnemyShooting.BulletPattern.Straight, 2, 1.5f, 1f);
+        GameObject flyer = MakeEnemy("Flyer", EnemyMovement.MovementType.TypeB, EnemyShooting.BulletPattern.Wave, 2, 2f, 1f);
         flyer.GetComponent<EnemyMovement>().verticalMovementRange = 0.4f;
+        GameObject charger = MakeEnemy("Charger", EnemyMovement.MovementType.TypeC, EnemyShooting.BulletPattern.Laser, 2, 0.5f, 1f);
+        charger.GetComponent<EnemyMovement>().typeCAnimatorController = new RuntimeAnimatorController { name = "ChargerChargeAnimation" };
+        GameObject matcher = MakeEnemy("Matcher", EnemyMovement.MovementType.TypeD, EnemyShooting.BulletPattern.Random, 2, 1.5f, 1f);
+        matcher.GetComponent<EnemyMovement>().verticalMovementRange = 0.4f;
+        GameObject wanderer = Wanderer();
+        GameObject gunner = Gunner();
+        GameObject dasher = MakeEnemy("Dasher", EnemyMovement.MovementType.TypeG, EnemyShooting.BulletPattern.Lock, 2, 1f, 1f);
+        EnemyMovement dash = dasher.GetComponent<EnemyMovement>();
+        dash.originalSprite = dasher.GetComponent<SpriteRenderer>().sprite;
+        dash.acceleratedSprite = Build.Sprite("DasherSpeedLines", 1f, 1f);
+        GameObject rusher = MakeEnemy("Rusher", EnemyMovement.MovementType.TypeH, EnemyShooting.BulletPattern.Homing, 2, 1.5f, 1f);
+        GameObject creeper = MakeEnemy("Creeper", EnemyMovement.MovementType.TypeJ, EnemyShooting.BulletPattern.Spiral, 2, 1f, 1f);
         manager.enemyWaves = new[]
         {
             Wave(walker, GroundStrip("GrassBlock", -2f), "Stage1Wave1BGM", 4, 2, 4f),
-            Wave(flyer, GroundStrip("RockBlock", -3f), "Stage1Wave2BGM", 4, 2, 4f)
+            Wave(flyer, GroundStrip("RockBlock", -3f), "Stage1Wave2BGM", 4, 2, 4f),
+            Wave(charger, GroundStrip("SandBlock", -2f), "Stage1Wave3BGM", 2, 2, 4f, matcher),
+            Wave(wanderer, GroundStrip("MossBlock", -2f), "Stage1Wave4BGM", 1, 1, 4f, gunner),
+            Wave(dasher, GroundStrip("BrickBlock", -3f), "Stage1Wave5BGM", 2, 2, 4f, rusher),
+            Wave(creeper, GroundStrip("SoilBlock", -2f), "Stage1Wave6BGM", 2, 2, 4f)
         };
-        Collisions(walker, flyer);
+        Collisions(walker, flyer, charger, matcher, wanderer, gunner, dasher, rusher, creeper);
     }
 
-    // One wave: the boss, who summons familiars from its magic circle once at half life.
+    // Two waves: the boss, who summons familiars from its magic circle once at half life; then a funnel
+    // caster and a funnel-then-charge enemy, who settle above the player and fire from there.
     static void BuildBossRush()
     {
-        EnemyManager manager = BuildStage("BossRUSH", 1);
-        GameObject familiar = MakeEnemy("Familiar", EnemyMovement.MovementType.TypeB, 1, 2f, 0.8f);
+        EnemyManager manager = BuildStage("BossRUSH", 2);
+        GameObject familiar = MakeEnemy("Familiar", EnemyMovement.MovementType.TypeB, EnemyShooting.BulletPattern.Straight, 1, 2f, 0.8f);
         familiar.GetComponent<EnemyMovement>().verticalMovementRange = 0.4f;
         GameObject boss = Boss(familiar);
+        GameObject caster = Funnel("Caster", EnemyMovement.MovementType.TypeI, EnemyShooting.BulletPattern.Fire);
+        caster.GetComponent<EnemyMovement>().TypeIspawnPosition = new Vector3(5f, -1.5f, 0f);
+        GameObject bomber = Funnel("Bomber", EnemyMovement.MovementType.TypeO, EnemyShooting.BulletPattern.Explosive);
+        bomber.GetComponent<EnemyMovement>().TypeOspawnPosition = new Vector3(7f, -1.5f, 0f);
         manager.enemyWaves = new[]
         {
-            Wave(boss, GroundStrip("AltarBlock", -2f), "BossBGM", 1, 1, 3f)
+            Wave(boss, GroundStrip("AltarBlock", -2f), "BossBGM", 1, 1, 3f),
+            Wave(caster, GroundStrip("ShrineBlock", -2f), "FunnelBGM", 1, 1, 3f, bomber)
         };
-        Collisions(boss, familiar);
+        Collisions(boss, familiar, caster, bomber);
 
         // Scenery. InfiniteGroundScroll lays its own copy of the wave's ground strip.
         Build.Make<InfiniteGroundScroll>("GroundScroll");
@@ -249,8 +272,8 @@ public static class StageScenes
         return bullet;
     }
 
-    // An enemy that walks or flies at the player and fires straight shots at it.
-    static GameObject MakeEnemy(string name, EnemyMovement.MovementType type, int hitPoints, float speed, float size)
+    // An enemy that moves by its type and fires its pattern at the player.
+    static GameObject MakeEnemy(string name, EnemyMovement.MovementType type, EnemyShooting.BulletPattern pattern, int hitPoints, float speed, float size)
     {
         GameObject enemy = Build.Prefab(name, "Enemy", "Enemy");
         // No gravity: enemies ignore the ground's collisions, so they fly.
@@ -269,7 +292,7 @@ public static class StageScenes
 
         EnemyShooting shooting = enemy.AddComponent<EnemyShooting>();
         shooting.enemyBulletPrefab = enemyBulletPrefab;
-        shooting.bulletPattern = EnemyShooting.BulletPattern.Straight;
+        shooting.bulletPattern = pattern;
         shooting.bulletSpeed = 4f;
         shooting.soundEffectsGroup = seGroup;
 
@@ -282,7 +305,7 @@ public static class StageScenes
     // The boss: floats low on the right, fires from its magic circle, shows messages at half and low life.
     static GameObject Boss(GameObject familiar)
     {
-        GameObject boss = MakeEnemy("Boss", EnemyMovement.MovementType.TypeK, 20, 1f, 3f);
+        GameObject boss = MakeEnemy("Boss", EnemyMovement.MovementType.TypeK, EnemyShooting.BulletPattern.Super, 20, 1f, 3f);
         boss.GetComponent<Enemy>().additionalEnemyPrefab = familiar;
 
         // It floats: a ground check at its centre never meets the ground, so it never walks or jumps.
@@ -299,9 +322,7 @@ public static class StageScenes
         movement.halfLifeMessagePrefab = SpritePrefab("HalfLifeMessage", 4f, 1f);
         movement.lowLifeMessagePrefab = SpritePrefab("LowLifeMessage", 4f, 1f);
 
-        EnemyShooting shooting = boss.GetComponent<EnemyShooting>();
-        shooting.bulletPattern = EnemyShooting.BulletPattern.Super;
-        shooting.shootInterval = 4f;
+        boss.GetComponent<EnemyShooting>().shootInterval = 4f;
 
         // A health bar above the boss, turned to the camera.
         GameObject bar = Child("HealthBar", boss, new Vector3(0f, 1.9f, 0f));
@@ -309,6 +330,37 @@ public static class StageScenes
         bar.AddComponent<BillBoard>();
         boss.AddComponent<EnemyHealthUI>().healthSlider = slider;
         return boss;
+    }
+
+    // Stands still at the right, shows a warning where it stands before each volley, and changes places.
+    static GameObject Wanderer()
+    {
+        GameObject wanderer = MakeEnemy("Wanderer", EnemyMovement.MovementType.TypeF, EnemyShooting.BulletPattern.Spread, 3, 2f, 1f);
+        wanderer.GetComponent<EnemyMovement>().verticalMovementRange = 0.5f;
+        EnemyShooting shooting = wanderer.GetComponent<EnemyShooting>();
+        shooting.warningSprite = Build.Sprite("WarningMark", 1f, 1f);
+        shooting.warningSound = Build.Clip("WarningSE", 1f);
+        return wanderer;
+    }
+
+    // Walks in from the right, stopping to fire; its sprite turns battered at low life.
+    static GameObject Gunner()
+    {
+        GameObject gunner = MakeEnemy("Gunner", EnemyMovement.MovementType.TypeE, EnemyShooting.BulletPattern.Grid, 4, 1f, 1f);
+        gunner.GetComponent<Enemy>().typeEMAXHitPoint = 4;
+        gunner.GetComponent<EnemyMovement>().lowHpSprite = Build.Sprite("GunnerBattered", 1f, 1f);
+        return gunner;
+    }
+
+    // Fades in at its spawn point above the player's head, drifts left, settles and fires from there.
+    static GameObject Funnel(string name, EnemyMovement.MovementType type, EnemyShooting.BulletPattern pattern)
+    {
+        GameObject funnel = MakeEnemy(name, type, pattern, 3, 1f, 1f);
+        EnemyShooting shooting = funnel.GetComponent<EnemyShooting>();
+        shooting.fireSound = Build.Clip(name + "FireSE", 1f);
+        // The shots leave from the funnel's front, below its centre.
+        shooting.FireShootPositionOffset = new Vector3(-0.5f, -0.3f, 0f);
+        return funnel;
     }
 
     static GameObject MagicCircle()
@@ -328,11 +380,14 @@ public static class StageScenes
         return explosion;
     }
 
-    static EnemyManager.EnemyWave Wave(GameObject enemy, EnemyManager.BlockSettings ground, string bgm, int count, int batch, float interval)
+    // With an additional enemy, one comes beside each enemy of the wave a few seconds after it.
+    static EnemyManager.EnemyWave Wave(GameObject enemy, EnemyManager.BlockSettings ground, string bgm, int count, int batch, float interval,
+        GameObject additional = null)
     {
         return new EnemyManager.EnemyWave
         {
             enemyPrefab = enemy,
+            additionalEnemyPrefab = additional,
             blockSettingsList = new List<EnemyManager.BlockSettings> { ground },
             enemiesPerWave = count,
             enemiesPerBatch = batch,

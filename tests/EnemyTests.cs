@@ -92,40 +92,56 @@ public class EnemyTests : GameTest
         Assert.Equal(70, GameManager.instance.GetScore());
     }
 
-    // From (-7, 1), up and to the left of the player at (-5, -3), after half a second.
+    // From (-7, 1), up and to the left of the player at (-5, -3), each kind as the stages bring it on comes
+    // to (x, y) within the frames: those that place themselves start from their own spawn points.
     [Theory]
-    [InlineData(Movement.TypeA, -6.25f, 1f)]
-    [InlineData(Movement.TypeE, -7.75f, 1f)]
-    [InlineData(Movement.TypeH, -6.665f, 0.329f)]
-    [InlineData(Movement.TypeF, 7.111f, 0f)]
-    [InlineData(Movement.TypeI, 1.75f, 0f)]
-    public void EachMovementTypeMovesAsItSays(Movement type, float x, float y)
+    [InlineData(Movement.TypeA, 31, -6.25f, 1f)]
+    [InlineData(Movement.TypeB, 200, -0.72f, 1f)]
+    [InlineData(Movement.TypeC, 330, -5f, 1f)]
+    [InlineData(Movement.TypeD, 31, -6.25f, 1f)]
+    [InlineData(Movement.TypeE, 61, -8f, 1f)]
+    [InlineData(Movement.TypeF, 31, 7.111f, 0f)]
+    [InlineData(Movement.TypeG, 80, -5f, 1f)]
+    [InlineData(Movement.TypeH, 31, -6.665f, 0.329f)]
+    [InlineData(Movement.TypeI, 130, 4f, -1.5f)]
+    [InlineData(Movement.TypeJ, 31, -6.5f, 1f)]
+    [InlineData(Movement.TypeK, 700, 4.5f, -2.5f)]
+    [InlineData(Movement.TypeO, 190, 6f, -1.5f)]
+    public void EachMovementTypeMovesAsItSays(Movement type, int frames, float x, float y)
     {
-        Load("Stage1");
-        GameObject enemy = UnityEngine.Object.Instantiate(Walker(), new Vector3(-7f, 1f, 0f), Quaternion.identity);
-        EnemyMovement movement = enemy.GetComponent<EnemyMovement>();
-        movement.movementType = type;
-        movement.TypeIspawnPosition = new Vector3(2f, 0f, 0f);
-        // TypeI drifts only with the Fire pattern.
-        enemy.GetComponent<EnemyShooting>().bulletPattern = Pattern.Fire;
-        Run("frames 31");
-        Assert.Equal(x, enemy.transform.position.x, 0.05f);
-        Assert.Equal(y, enemy.transform.position.y, 0.05f);
+        GameObject prefab = Prefab(e => e.GetComponent<EnemyMovement>().movementType == type);
+        Transform enemy = UnityEngine.Object.Instantiate(prefab, new Vector3(-7f, 1f, 0f), Quaternion.identity).transform;
+        Assert.True(RunUntil(() => Vector2.Distance(enemy.position, new Vector2(x, y)) < 0.1f, frames), enemy.position.ToString());
     }
 
+    // Bullets' speeds and the least angle any moving one makes with the line to the player, a while after a
+    // shot by the enemy that fires the pattern in the stages; NaN where the pattern aims at random.
     [Theory]
-    [InlineData(Pattern.Straight, new[] { 4f })]
-    [InlineData(Pattern.Laser, new[] { 0f, 8f })]
-    [InlineData(Pattern.Grid, new[] { 0f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f })]
-    [InlineData(Pattern.Spread, new[] { 0f, 0f, 0f, 0f, 0f, 0f })]
-    [InlineData(Pattern.Super, new[] { 0f, 5.66f, 5.66f, 5.66f, 5.66f, 5.66f })]
-    public void EachShootingPatternFiresItsBullets(Pattern pattern, float[] speeds)
+    [InlineData(Pattern.Straight, 0, new[] { 4f }, 0f)]
+    [InlineData(Pattern.Wave, 47, new[] { 4f }, 22.8f)]
+    [InlineData(Pattern.Random, 0, new[] { 4f }, float.NaN)]
+    [InlineData(Pattern.Spiral, 29, new[] { 4f }, 63f)]
+    [InlineData(Pattern.Laser, 0, new[] { 0f, 8f }, 0f)]
+    [InlineData(Pattern.Homing, 30, new[] { 1.33f }, 0f)]
+    [InlineData(Pattern.Grid, 0, new[] { 0f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f }, 17.9f)]
+    [InlineData(Pattern.Spread, 0, new[] { 0f, 0f, 0f, 0f, 0f, 0f }, float.NaN)]
+    [InlineData(Pattern.Fire, 120, new[] { 0f, 4f, 4f, 4f, 4f, 4f, 4f }, 0f)]
+    [InlineData(Pattern.Explosive, 60, new[] { 0f, 4f }, float.NaN)]
+    [InlineData(Pattern.Lock, 0, new[] { 4f }, 23.4f)]
+    [InlineData(Pattern.Super, 0, new[] { 0f, 5.66f, 5.66f, 5.66f, 5.66f, 5.66f }, 45f)]
+    public void EachShootingPatternFiresItsBullets(Pattern pattern, int frames, float[] speeds, float angle)
     {
         EnemyShooting shooting = Shooter(pattern);
+        Vector2 aim = GameManager.instance.playerInstance.transform.position - shooting.transform.position;
         shooting.Shoot();
-        float[] fired = GameObject.FindGameObjectsWithTag("EnemyBullet")
-            .Select(b => (float)Math.Round(b.GetComponent<Rigidbody2D>().velocity.magnitude, 2)).OrderBy(s => s).ToArray();
-        Assert.Equal(speeds, fired);
+        Run("frames " + frames);
+        Vector2[] fired = GameObject.FindGameObjectsWithTag("EnemyBullet").Select(b => b.GetComponent<Rigidbody2D>().velocity).ToArray();
+        Assert.Equal(speeds, fired.Select(v => (float)Math.Round(v.magnitude, 2)).OrderBy(s => s));
+        if (!float.IsNaN(angle))
+        {
+            Func<Vector2, double> toLine = v => Math.Acos(Math.Min(1, Math.Abs(aim.x * v.x + aim.y * v.y) / (aim.magnitude * v.magnitude))) * 180 / Math.PI;
+            Assert.Equal(angle, fired.Where(v => v != Vector2.zero).Min(toLine), 0.5);
+        }
     }
 
     [Theory]
@@ -161,19 +177,34 @@ public class EnemyTests : GameTest
         Assert.False(Physics2D.GetIgnoreLayerCollision(enemy, LayerMask.NameToLayer("Player")));
     }
 
-    // A Stage1 walker at the right, once it has found the player.
+    // The stages' enemy that fires the pattern (a Stage1 walker with it otherwise), put at the right, once it
+    // has found the player.
     static EnemyShooting Shooter(Pattern pattern, bool withoutAnimator = false)
     {
-        Load("Stage1");
-        GameObject prefab = Walker();
+        GameObject prefab = Prefab(e => e.GetComponent<EnemyShooting>().bulletPattern == pattern);
         if (withoutAnimator)
         {
             UnityEngine.Object.DestroyImmediate(prefab.GetComponent<Animator>());
         }
-        EnemyShooting shooting = UnityEngine.Object.Instantiate(prefab, new Vector3(3f, -2.5f, 0f), Quaternion.identity).GetComponent<EnemyShooting>();
-        shooting.bulletPattern = pattern;
+        EnemyShooting shooting = UnityEngine.Object.Instantiate(prefab, new Vector3(3f, 0.5f, 0f), Quaternion.identity).GetComponent<EnemyShooting>();
         Run("frames 70");
         return shooting;
+    }
+
+    // The first enemy of Stage1's or else BossRUSH's waves that matches, with its stage loaded.
+    static GameObject Prefab(Func<GameObject, bool> match)
+    {
+        foreach (string scene in new[] { "Stage1", "BossRUSH" })
+        {
+            Load(scene);
+            GameObject enemy = UnityEngine.Object.FindObjectOfType<EnemyManager>().enemyWaves
+                .SelectMany(w => new[] { w.enemyPrefab, w.additionalEnemyPrefab }).FirstOrDefault(e => e != null && match(e));
+            if (enemy != null)
+            {
+                return enemy;
+            }
+        }
+        throw new InvalidOperationException("No enemy of the stages matches.");
     }
 
     static GameObject Walker()

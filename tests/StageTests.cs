@@ -124,6 +124,12 @@ public class StageTests : GameTest
         Assert.All(All<Enemy>(), e => Assert.Equal("Flyer(Clone)", e.name));
         Assert.True(RunUntil(() => All<Enemy>().Length == 4, 300));
         KillAll();
+        // The later waves, each ended as its enemies and the additional ones beside them come on.
+        while (manager.GetCurrentWaveIndex() < manager.enemyWaves.Length)
+        {
+            Assert.True(RunUntil(() => All<Enemy>().Any(e => e.hitPoints > 0), 900));
+            KillAll();
+        }
         Assert.True(RunUntil(() => GameObject.Find("GameClearImage(Clone)") != null, 120));
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "story", 400));
     }
