@@ -164,22 +164,29 @@ public static class MenuScenes
     }
 
     // Eight lines: an opening, a long line over two pages, a blank line, a bookmark, the jump to the
-    // stage, and from JumpBookmarkIndex the lines after it that end in the jump to the score table.
+    // stage, and from JumpBookmarkIndex (the second bookmark) the lines after it that end in the jump
+    // to the score table.
     private static List<DialogueEntry> StoryLines()
     {
         List<DialogueEntry> lines = new List<DialogueEntry>();
 
+        // The story's pictures and music, shared by the lines that show them as one asset.
+        Sprite storyBackground = Build.Sprite("story background", 1920, 1080);
+        Sprite heroine = Build.Sprite("heroine", 600, 900);
+        Sprite rival = Build.Sprite("rival", 600, 900);
+        AudioClip storyBgm = Build.Clip("story BGM", 2f);
+
         DialogueEntry opening = Line("The night the sky fell, the town went quiet.");
-        opening.bgSprite = Build.Sprite("story background", 1920, 1080);
-        opening.charSprite1 = Build.Sprite("heroine", 600, 900);
+        opening.bgSprite = storyBackground;
+        opening.charSprite1 = heroine;
         opening.char1Pos = new Vector2(-400, -100);
-        opening.bgm = Build.Clip("story BGM", 2f);
+        opening.bgm = storyBgm;
         opening.voiceClip = Build.Clip("heroine voice 1");
         lines.Add(opening);
 
         DialogueEntry longLine = Line("A second voice answered from the dark: the stars are not falling, they are coming home, "
             + "and someone has to meet them before they reach the ground.");
-        longLine.charSprite2 = Build.Sprite("rival", 600, 900);
+        longLine.charSprite2 = rival;
         longLine.char2Pos = new Vector2(400, -100);
         longLine.se = Build.Clip("footsteps SE");
         longLine.textColor = new Color(1f, 0.9f, 0.6f, 1f);
@@ -192,6 +199,12 @@ public static class MenuScenes
         lines.Add(Line(""));
 
         DialogueEntry bookmark = Line("Remember this place. We start from here.");
+        bookmark.bgSprite = storyBackground;
+        bookmark.charSprite1 = heroine;
+        bookmark.char1Pos = new Vector2(-400, -100);
+        bookmark.charSprite2 = rival;
+        bookmark.char2Pos = new Vector2(400, -100);
+        bookmark.bgm = storyBgm;
         bookmark.isBookmark = true;
         bookmark.bookmarkOrder = 1;
         bookmark.startZoomScale = new Vector2(1.1f, 1.1f);
@@ -208,12 +221,14 @@ public static class MenuScenes
         toStage.jumpSceneName = "Stage1";
         lines.Add(toStage);
 
-        // Index JumpBookmarkIndex: where the story resumes after the stage is cleared.
+        // Index JumpBookmarkIndex: where the story resumes after the stage is cleared, the second bookmark.
         DialogueEntry after = Line("The sky is clear again. For now.");
+        after.isBookmark = true;
+        after.bookmarkOrder = 2;
         after.bgPrefab = UiPrefab("DawnBackground", "dawn background", 1920, 1080);
-        after.charSprite1 = Build.Sprite("heroine", 600, 900);
+        after.charSprite1 = heroine;
         after.char1Pos = new Vector2(-400, -100);
-        after.charSprite2 = Build.Sprite("rival", 600, 900);
+        after.charSprite2 = rival;
         after.char2Pos = new Vector2(400, -100);
         after.bgm = Build.Clip("ending BGM", 2f);
         after.scrollStartPosition = new Vector2(-200, 0);

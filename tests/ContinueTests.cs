@@ -18,7 +18,7 @@ public class ContinueTests : GameTest
     }
 
     [Fact]
-    public void OneStageButtonPerBookmarkFiveToARowAndChoosingOneStartsTheStoryThere()
+    public void OneStageButtonPerBookmarkFiveToARowAndChoosingOneSavesItsIndex()
     {
         PlayerPrefs.SetString("Bookmarks", "3,8,9,10,11,12,5");
         PlayerPrefs.SetInt("LastScore", 700);
@@ -35,10 +35,33 @@ public class ContinueTests : GameTest
         Run("press UpArrow", "press X");
         Assert.Equal(5, PlayerPrefs.GetInt("SelectedBookmark"));
         Assert.False(PlayerPrefs.HasKey("LastScore"));
+    }
+
+    // The story saves both bookmarks as a player goes: reading to the bookmark line, then, after Stage1
+    // is cleared, resuming at the line after the stage. Each starts the story there with its pictures and music.
+    [Theory]
+    [InlineData(new[] { "click BookmarkButton(Clone)" }, 3, "Remember this place. We \nstart from here.", "story background", "story BGM")]
+    [InlineData(new[] { "press UpArrow", "press X" }, 5, "The sky is clear again. \nFor now.", "dawn background", "ending BGM")]
+    public void TheStorySavesTwoBookmarksAndEachStartsTheStoryAtItsLine(string[] choose, int line, string text, string background, string bgm)
+    {
+        Load("story");
+        Run("frames 180", "press X", "frames 300", "press X", "frames 200", "press X", "frames 190", "press Escape");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Stage1", 200));
+        GameManager.instance.GameClear();
+        Assert.True(RunUntil(() => PlayerPrefs.GetString("Bookmarks") == "3,5", 600));
+
+        Run("scene ContinueScene", "frames 2");
+        Assert.Equal(new[] { "STAGE 1", "STAGE 2" }, BookmarkButtons().Select(b => b.GetComponentInChildren<Text>().text));
+        Run(choose);
         Run("frames 70");
+        Assert.Equal(line, PlayerPrefs.GetInt("SelectedBookmark"));
         Assert.Equal("story", SceneManager.GetActiveScene().name);
         Run("frames 110");
-        Assert.Equal("The sky is clear again. \nFor now.", GameObject.Find("DialogueText").GetComponent<Text>().text);
+        Assert.Equal(text, GameObject.Find("DialogueText").GetComponent<Text>().text);
+        Assert.Contains(background, GameObject.Find("Background").GetComponentsInChildren<Image>().Select(image => image.sprite?.name));
+        Assert.Equal("heroine", GameObject.Find("Character1").GetComponent<Image>().sprite.name);
+        Assert.Equal("rival", GameObject.Find("Character2").GetComponent<Image>().sprite.name);
+        Assert.Contains(Object.FindObjectOfType<StorySceneManager>().GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == bgm);
     }
 
     [Fact]
