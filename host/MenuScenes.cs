@@ -330,7 +330,6 @@ public static class MenuScenes
         for (int i = 0; i < rows.Length; i++)
         {
             rows[i] = Rect(Build.Make("ScoreText" + (i + 1), canvas), 0, 330 - i * 60).AddComponent<TextMeshProUGUI>();
-            rows[i].text = "No" + (i + 1) + ": 0";
         }
         Button back = UiButton("ReturnButton", canvas, -250, -400, "Title");
         Button reset = UiButton("ResetScoresButton", canvas, 250, -400, "Reset Scores");

@@ -51,20 +51,29 @@ public static class Program
         switch (words[0])
         {
             case "frames":
-                Engine.RunFrames(int.Parse(argument));
+                if (Number(argument, out int frames))
+                {
+                    Engine.RunFrames(frames);
+                }
                 break;
             case "press":
-                KeyCode key = Enum.Parse<KeyCode>(argument);
-                Input.SetKey(key, true);
-                Engine.RunFrames(words.Length > 2 ? int.Parse(words[2]) : 1);
-                Input.SetKey(key, false);
+                if (!Enum.TryParse(argument, out KeyCode key) || !Enum.IsDefined(key))
+                {
+                    Console.WriteLine("Unknown key: " + argument);
+                }
+                else if (Number(words.Length > 2 ? words[2] : "1", out int count))
+                {
+                    Input.SetKey(key, true);
+                    Engine.RunFrames(count);
+                    Input.SetKey(key, false);
+                }
                 break;
             case "button":
                 Input.PressButton(argument);
                 Engine.RunFrames(1);
                 break;
             case "click":
-                Click(argument);
+                Click(argument, words.Length > 2 ? words[2] : null);
                 break;
             case "scene":
                 SceneManager.LoadScene(argument);
@@ -85,22 +94,41 @@ public static class Program
         }
     }
 
-    // A mouse click for one frame, on the active button of that name or on empty space.
-    public static void Click(string name)
+    private static bool Number(string word, out int number)
+    {
+        if (int.TryParse(word, out number))
+        {
+            return true;
+        }
+        Console.WriteLine("Not a number: " + word);
+        return false;
+    }
+
+    // A mouse click for one frame, on the active button or dropdown of that name or on empty space.
+    // With an option: choosing the dropdown's option of that index.
+    public static void Click(string name, string option = null)
     {
         GameObject target = null;
+        int choice = -1;
         if (name != null)
         {
-            Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name);
-            if (button == null)
+            Selectable selectable = Object.FindObjectsOfType<Selectable>()
+                .FirstOrDefault(s => s.name == name && (s is Button || s is TMP_Dropdown));
+            if (selectable == null)
             {
-                Console.WriteLine("No active button named " + name);
+                Console.WriteLine("No active button or dropdown named " + name);
                 return;
             }
-            target = button.gameObject;
+            if (option != null && (!(selectable is TMP_Dropdown dropdown) || !int.TryParse(option, out choice)
+                || choice < 0 || choice >= dropdown.options.Count))
+            {
+                Console.WriteLine(name + " has no option " + option);
+                return;
+            }
+            target = selectable.gameObject;
         }
         Input.SetMouseButton(0, true);
-        EventSystem.Click(target);
+        EventSystem.Click(target, choice);
         Engine.RunFrames(1);
         Input.SetMouseButton(0, false);
     }
@@ -144,21 +172,31 @@ public static class Program
         {
             state += c switch
             {
-                Text text => " text \"" + text.text + "\"",
-                TextMeshProUGUI text => " text \"" + text.text + "\"",
-                Image image when image.enabled => " image " + Sprite(image.sprite) + " alpha " + Format(image.color.a),
-                SpriteRenderer sprite when sprite.enabled => " sprite " + Sprite(sprite.sprite) + " alpha " + Format(sprite.color.a),
+                Text text => " text \"" + text.text + "\"" + Colour(text.color),
+                TextMeshProUGUI text => " text \"" + text.text + "\"" + Colour(text.color),
+                Image image when image.enabled => " image " + Sprite(image.sprite) + Colour(image.color) + " alpha " + Format(image.color.a),
+                SpriteRenderer sprite when sprite.enabled => " sprite " + Sprite(sprite.sprite) + Colour(sprite.color) + " alpha " + Format(sprite.color.a),
                 Slider slider => " slider " + Format(slider.value),
                 Button button => button.interactable ? " button" : " button (not interactable)",
-                AudioSource audio when audio.isPlaying => " playing " + audio.clip?.name,
+                AudioSource audio => (audio.isPlaying ? " playing " + audio.clip.name : "")
+                    + string.Concat(audio.OneShotsPlaying.Select(clip => " one-shot " + clip.name)),
                 _ => ""
             };
         }
-        Console.WriteLine(indent + go.name + " (" + Format(p.x) + ", " + Format(p.y) + ")" + state);
+        string angle = Format(go.transform.eulerAngles.z);
+        angle = angle == "0" || angle == "360" ? "" : " angle " + angle;
+        Console.WriteLine(indent + go.name + " (" + Format(p.x) + ", " + Format(p.y) + ")" + angle + state);
         foreach (Transform child in go.transform)
         {
             ShowObject(child.gameObject, indent + "  ");
         }
+    }
+
+    // Nothing for plain white.
+    private static string Colour(Color colour)
+    {
+        return colour.r == 1f && colour.g == 1f && colour.b == 1f ? ""
+            : " colour (" + Format(colour.r) + ", " + Format(colour.g) + ", " + Format(colour.b) + ")";
     }
 
     private static string Sprite(Sprite sprite)

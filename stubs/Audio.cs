@@ -2,6 +2,7 @@
 // sources keep what they would be playing.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -37,6 +38,8 @@ namespace UnityEngine
         private bool playing;
         [NonSerialized]
         private float startTime;
+        [NonSerialized]
+        private List<(AudioClip clip, float start)> oneShots = new List<(AudioClip clip, float start)>();
 
         // After Play, until Stop or, without loop, until the clip's length has passed; false while inactive.
         public bool isPlaying
@@ -76,7 +79,7 @@ namespace UnityEngine
             playing = false;
         }
 
-        // Plays over whatever is playing; clip is left as it was.
+        // Plays over whatever is playing, for the clip's length; clip is left as it was.
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
             if (clip == null)
@@ -84,7 +87,20 @@ namespace UnityEngine
                 Debug.LogWarning("PlayOneShot was called with a null AudioClip.");
                 return;
             }
-            CanPlay();
+            if (CanPlay())
+            {
+                oneShots.RemoveAll(shot => !Sounding(shot));
+                oneShots.Add((clip, Time.unscaledTime));
+            }
+        }
+
+        // Host-facing: the one-shot clips still sounding; none while inactive.
+        public IEnumerable<AudioClip> OneShotsPlaying => isActiveAndEnabled
+            ? oneShots.Where(Sounding).Select(shot => shot.clip).ToArray() : Enumerable.Empty<AudioClip>();
+
+        private static bool Sounding((AudioClip clip, float start) shot)
+        {
+            return Time.unscaledTime - shot.start < shot.clip.length;
         }
     }
 }

@@ -161,8 +161,9 @@ namespace UnityEngine.EventSystems
 
         // Host-facing mouse click. With null: clicks empty space, so the selection is cleared.
         // With a target: an active interactable Selectable on it becomes selected (otherwise the selection
-        // is cleared, as a press on a non-selectable does), then an active interactable Button runs onClick.
-        public static void Click(GameObject target)
+        // is cleared, as a press on a non-selectable does), then an active interactable Button runs onClick,
+        // or such a dropdown, opened and its item clicked, takes option as its value.
+        public static void Click(GameObject target, int option = -1)
         {
             EventSystem system = current;
             Selectable selectable = target != null ? target.GetComponent<Selectable>() : null;
@@ -174,6 +175,10 @@ namespace UnityEngine.EventSystems
             if (usable && selectable is Button button)
             {
                 button.onClick.Invoke();
+            }
+            if (usable && option >= 0 && selectable is TMPro.TMP_Dropdown dropdown)
+            {
+                dropdown.value = option;
             }
         }
     }

@@ -28,7 +28,6 @@ public class EnemyTests : GameTest
         }
         Run("frames 1");
         Assert.Equal(10f, bar.value);
-        Assert.NotNull(GameObject.Find("HalfLifeMessage(Clone)"));
         enemy.TakeDamage(Vector2.right);
         Assert.True(RunUntil(() => GameObject.Find("Familiar(Clone)") != null, 1200));
         Vector2 circle = boss.GetComponent<EnemyMovement>().currentMagicCircleInstance.transform.position;

@@ -20,7 +20,7 @@ public class ScoretitleTests : GameTest
         PlayerPrefs.SetInt("LastScore", 200);
         Load("Scoretitle");
         Assert.Equal("No1:1000", Row(1).text);
-        Assert.Equal("No2: 0", Row(2).text);
+        Assert.Equal("", Row(2).text);
 
         // 1 s in: every row is drawn and row 9, reached at 0.83 s, is in its first highlight.
         Run("frames 60");

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -34,7 +33,6 @@ public class StageTests : GameTest
     public void AShotKnocksBackAndFlashesAnEnemyAndAKillScoresCountsForTheWaveAndExplodes()
     {
         Load("Stage1");
-        EnemyManager manager = UnityEngine.Object.FindObjectOfType<EnemyManager>();
         Assert.True(RunUntil(() => All<Enemy>().Length > 0, 400));
         Run("press X");
         Assert.True(RunUntil(() => Score() > 0, 120));
@@ -47,8 +45,11 @@ public class StageTests : GameTest
         Run("frames 30", "press X");
         Assert.True(RunUntil(() => enemy.hitPoints == 0, 120));
         Assert.Equal(20 + 20 + 50, Score());
-        Assert.Equal(1, typeof(EnemyManager).GetField("enemiesDefeated", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager));
         Assert.NotNull(GameObject.Find("Explosion(Clone)"));
+        // With the next batch's two, the wave's fourth defeat ends it and the ground changes.
+        Assert.True(RunUntil(() => All<Enemy>().Length == 3, 300));
+        KillAll();
+        Assert.True(RunUntil(() => GameObject.Find("RockBlock(Clone)") != null, 120));
     }
 
     [Fact]
