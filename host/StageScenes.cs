@@ -84,7 +84,6 @@ public static class StageScenes
         GameObject camera = Build.Make("Main Camera", new Vector3(0f, 0f, -10f));
         camera.tag = "MainCamera";
         Camera view = camera.AddComponent<Camera>();
-        view.orthographic = true;
         view.orthographicSize = ViewSize;
 
         // The screen-space UI: score, lives, item score, fade.

@@ -22,7 +22,6 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public float gravityScale = 1f;
-        public float mass = 1f;
         public bool isKinematic;
         public bool simulated = true;
         public CollisionDetectionMode2D collisionDetectionMode = CollisionDetectionMode2D.Discrete;
@@ -46,7 +45,7 @@ namespace UnityEngine
             }
             if (mode == ForceMode2D.Impulse)
             {
-                velocity += force / mass;
+                velocity += force;
             }
             else
             {
@@ -58,7 +57,7 @@ namespace UnityEngine
         {
             if (!isKinematic)
             {
-                velocity += (pendingForce / mass + Physics2D.gravity * gravityScale) * dt;
+                velocity += (pendingForce + Physics2D.gravity * gravityScale) * dt;
             }
             pendingForce = Vector2.zero;
             Vector3 p = transform.position;

@@ -305,7 +305,6 @@ namespace UnityEngine
     // An orthographic camera looking down the z axis from its position.
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
 

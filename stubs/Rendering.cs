@@ -31,11 +31,8 @@ namespace UnityEngine
         public Material(Material source)
         {
             name = source.name;
-            color = source.color;
             offsets = new Dictionary<string, Vector2>(source.offsets);
         }
-
-        public Color color { get; set; } = Color.white;
 
         public void SetTextureOffset(string name, Vector2 value)
         {

@@ -57,19 +57,12 @@ namespace UnityEngine.EventSystems
 {
     public enum EventTriggerType
     {
-        PointerClick,
-        Select,
-        Deselect
+        Select
     }
 
     public interface ISelectHandler
     {
         void OnSelect(BaseEventData eventData);
-    }
-
-    public interface IDeselectHandler
-    {
-        void OnDeselect(BaseEventData eventData);
     }
 
     public class BaseEventData
@@ -112,7 +105,7 @@ namespace UnityEngine.EventSystems
             get { return selected != null ? selected : null; }
         }
 
-        // Deselect handlers run on the old object, then Select handlers on the new one (active, enabled components only).
+        // Select handlers run on the new object (active, enabled components only).
         public void SetSelectedGameObject(GameObject selected)
         {
             if (selecting)
@@ -127,14 +120,6 @@ namespace UnityEngine.EventSystems
             selecting = true;
             try
             {
-                GameObject previous = currentSelectedGameObject;
-                if (previous != null)
-                {
-                    foreach (IDeselectHandler handler in Handlers<IDeselectHandler>(previous))
-                    {
-                        handler.OnDeselect(new BaseEventData());
-                    }
-                }
                 this.selected = selected;
                 if (selected != null)
                 {
@@ -183,7 +168,7 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class EventTrigger : MonoBehaviour, ISelectHandler, IDeselectHandler
+    public class EventTrigger : MonoBehaviour, ISelectHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -193,7 +178,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
@@ -211,8 +196,6 @@ namespace UnityEngine.EventSystems
         }
 
         public virtual void OnSelect(BaseEventData eventData) => Execute(EventTriggerType.Select, eventData);
-
-        public virtual void OnDeselect(BaseEventData eventData) => Execute(EventTriggerType.Deselect, eventData);
     }
 
     public class BaseInputModule : UIBehaviour
@@ -359,13 +342,9 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
     }
 
-    public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-
-        // True between this object's Select and Deselect events.
-        [NonSerialized]
-        protected bool hasSelection;
 
         // Interactable itself and not switched off by a CanvasGroup above it.
         public virtual bool IsInteractable()
@@ -386,10 +365,6 @@ namespace UnityEngine.UI
             }
             return true;
         }
-
-        public virtual void OnSelect(BaseEventData eventData) => hasSelection = true;
-
-        public virtual void OnDeselect(BaseEventData eventData) => hasSelection = false;
     }
 
     public class Button : Selectable
