@@ -203,9 +203,9 @@ namespace UnityEngine.EventSystems
     }
 
     // Keyboard navigation for the EventSystem on the same object, when that one is current.
-    // Up/Down (and Left/Right off a slider) move to the nearest usable Selectable that way by the main
-    // axis, ties broken by the distance on the other axis. Left/Right on a slider step its value by a
-    // tenth of its range. Submitting is left to the game's scripts.
+    // Up/Down (and Left/Right off a slider) move to the usable Selectable that way which is nearest and
+    // most in line, as automatic navigation does. Left/Right on a slider step its value by a tenth of its
+    // range. Submitting is left to the game's scripts.
     public class StandaloneInputModule : BaseInputModule
     {
         private void Update()
@@ -268,26 +268,21 @@ namespace UnityEngine.EventSystems
             }
             Vector3 origin = current.transform.position;
             Selectable best = null;
-            float bestMain = float.MaxValue;
-            float bestSide = float.MaxValue;
+            float bestScore = 0f;
             foreach (Selectable s in candidates)
             {
-                if (s.gameObject == current)
+                Vector2 d = s.transform.position - origin;
+                float along = d.x * direction.x + d.y * direction.y;
+                if (s.gameObject == current || along <= 1e-4f)
                 {
                     continue;
                 }
-                Vector3 d = s.transform.position - origin;
-                float main = direction.y != 0f ? d.y * direction.y : d.x * direction.x;
-                float side = Math.Abs(direction.y != 0f ? d.x : d.y);
-                if (main <= 1e-4f)
-                {
-                    continue;
-                }
-                if (main < bestMain - 1e-4f || (Math.Abs(main - bestMain) <= 1e-4f && side < bestSide))
+                // The cosine of the angle off the arrow over the distance: nearer and more in line wins.
+                float score = along / d.sqrMagnitude;
+                if (score > bestScore)
                 {
                     best = s;
-                    bestMain = main;
-                    bestSide = side;
+                    bestScore = score;
                 }
             }
             if (best != null)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -20,7 +21,7 @@ public class ContinueTests : GameTest
     [Fact]
     public void OneStageButtonPerBookmarkFiveToARowAndChoosingOneSavesItsIndex()
     {
-        PlayerPrefs.SetString("Bookmarks", "3,8,9,10,11,12,5");
+        PlayerPrefs.SetString("Bookmarks", "3,8,9,5,11,12,10");
         PlayerPrefs.SetInt("LastScore", 700);
         Load("ContinueScene");
         List<Button> buttons = BookmarkButtons();
@@ -31,7 +32,7 @@ public class ContinueTests : GameTest
             Assert.Equal(Slot(i), buttons[i].GetComponent<RectTransform>().anchoredPosition);
         }
 
-        // Up from the Title button reaches the nearest button of the second row: the seventh, bookmark 5.
+        // Up from the Title button reaches the button nearest and most in line above it: the fourth, bookmark 5.
         Run("press UpArrow", "press X");
         Assert.Equal(5, PlayerPrefs.GetInt("SelectedBookmark"));
         Assert.False(PlayerPrefs.HasKey("LastScore"));
@@ -62,6 +63,22 @@ public class ContinueTests : GameTest
         Assert.Equal("heroine", GameObject.Find("Character1").GetComponent<Image>().sprite.name);
         Assert.Equal("rival", GameObject.Find("Character2").GetComponent<Image>().sprite.name);
         Assert.Contains(Object.FindObjectOfType<StorySceneManager>().GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == bgm);
+    }
+
+    [Fact]
+    public void LeftFromTheSecondStageButtonSelectsTheFirstBesideIt()
+    {
+        BookmarkManager.SaveBookmarks(new List<int> { 3, 5 });
+        Load("ContinueScene");
+        Run("press UpArrow");
+        Assert.Equal("STAGE 2", Selected());
+        Run("press LeftArrow");
+        Assert.Equal("STAGE 1", Selected());
+    }
+
+    private static string Selected()
+    {
+        return EventSystem.current.currentSelectedGameObject.GetComponentInChildren<Text>().text;
     }
 
     [Fact]
