@@ -29,15 +29,9 @@ public class EnemyBullet : MonoBehaviour
             PlayerController player = other.GetComponent<PlayerController>();
             if (player != null)
             {
-                // Damage runs as a coroutine hosted on the bullet. Destroying the bullet below
-                // stops that coroutine after its first frame, and the life check runs right after
-                // that frame.
+                // Damage runs as a coroutine hosted on the bullet. It has no yield, so it runs to
+                // its end at once, and at zero hit points it handles the player's death itself.
                 StartCoroutine(player.TakeDamage(true));
-                // プレイヤーのHPが0以下の場合、死亡処理を実行
-                if (player.playerLife <= 0)
-                {
-                    player.HandlePlayerDeath();
-                }
 
                 // プレイヤーに衝突したときに衝突音を再生
                 if (soundEffectPlayer != null)

@@ -113,6 +113,7 @@ public class EnemyShooting : MonoBehaviour
             {
                 playerTransform = player.transform;
                 shootAtPlayerCoroutine = StartCoroutine(ShootAtPlayer());
+                findPlayerCoroutine = null;
                 yield break;
             }
 

@@ -69,11 +69,11 @@ public class ScoreManager : MonoBehaviour
 
     public void ResetHighScores()
     {
-        // After this the list is empty until reload, so the next SaveScore writes only key 0 and
-        // the remaining keys stay 0.
+        // Leaves ten zero entries, as LoadScores does, so the next SaveScore writes all ten keys.
         highScores.Clear();
         for (int i = 0; i < 10; i++)
         {
+            highScores.Add(0);
             PlayerPrefs.SetInt($"HighScore{i}", 0);
         }
         PlayerPrefs.Save();

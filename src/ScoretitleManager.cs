@@ -174,6 +174,7 @@ public class ScoretitleManager : MonoBehaviour
     public void ResetHighScores()
     {
         returnToTitleButton.interactable = false;
+        ScoreManager.instance.ResetHighScores();
         for (int i = 0; i < 10; i++)
         {
             // Deleted keys read back as 0 through the GetInt default, so rows redraw as empty.

@@ -151,6 +151,16 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
+    public void AnEnemyOnScreenWhenThePlayerDiesShootsAgainAfterTheRespawn()
+    {
+        EnemyShooting shooting = Shooter(Pattern.Straight);
+        PlayerController player = GameManager.instance.playerInstance.GetComponent<PlayerController>();
+        player.HandlePlayerDeath();
+        Assert.True(RunUntil(() => player == null, 70));
+        Assert.True(RunUntil(() => shooting.IsShooting, 600));
+    }
+
+    [Fact]
     public void EnemiesPassThroughTheGroundAndEachOther()
     {
         Load("Stage1");

@@ -1,6 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class ScoretitleTests : GameTest
@@ -41,6 +42,22 @@ public class ScoretitleTests : GameTest
 
         Run("press LeftArrow", "press X", "frames 130");
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void ResetScoresAlsoResetsTheKeptTableSoTitleShowsZeroAndTheNextGameOverStandsAlone()
+    {
+        PlayerPrefs.SetInt("HighScore0", 10680);
+        PlayerPrefs.SetInt("HighScore1", 10090);
+        PlayerPrefs.SetInt("HighScoreCached", 10680);
+        Load("Scoretitle");
+        Run("click ResetScoresButton", "scene Title", "frames 3");
+        Assert.Equal("High Score: 0", GameObject.Find("HighScoreText").GetComponent<Text>().text);
+
+        // What GameManager saves at a game over.
+        ScoreManager.instance.SaveScore(100);
+        Assert.Equal(100, PlayerPrefs.GetInt("HighScore0"));
+        Assert.Equal(0, PlayerPrefs.GetInt("HighScore1"));
     }
 
     [Fact]

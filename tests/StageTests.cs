@@ -67,12 +67,24 @@ public class StageTests : GameTest
         Assert.Equal(1, player.playerLife);
         Assert.Equal(1, Icons());
 
-        // The last life goes by a touch: a bullet's killing blow runs the death twice.
         Touch(walker, player);
         Run("frames 40");
         Assert.True(player == null);
         Assert.Equal(3, Assert.Single(All<PlayerController>()).playerLife);
         Assert.Equal(3, Icons());
+    }
+
+    [Fact]
+    public void ABulletsKillingHitTakesOneLifeAndRespawnsOnePlayer()
+    {
+        Load("Stage1");
+        GameObject walker = UnityEngine.Object.FindObjectOfType<EnemyManager>().enemyWaves[0].enemyPrefab;
+        PlayerController player = Player();
+        player.playerLife = 1;
+        UnityEngine.Object.Instantiate(walker.GetComponent<EnemyShooting>().enemyBulletPrefab, player.transform.position, Quaternion.identity);
+        Run("frames 70");
+        Assert.True(player == null);
+        Assert.Equal(3, Assert.Single(All<PlayerController>()).playerLife);
     }
 
     [Theory]
