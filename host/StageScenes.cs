@@ -15,7 +15,8 @@ public static class StageScenes
     const float PlayerLowestY = -3f;
     const float GroundY = PlayerLowestY - 1f;
 
-    // Shots fly at the shooter's centre height. Enemies hover there, their ground checks clear of the ground.
+    // Enemies appear half a unit above a standing player: walkers drop onto the ground, level with it, and
+    // flyers bob about this height. Shots fly at the shooter's centre height.
     const float EnemyY = -2.5f;
 
     // Shared by the parts of the stage being built.
@@ -35,6 +36,9 @@ public static class StageScenes
     {
         EnemyManager manager = BuildStage("Stage1", 2);
         GameObject walker = MakeEnemy("Walker", EnemyMovement.MovementType.TypeA, 2, 1.5f, 1f);
+        // Walkers fall and meet the ground: they stand on it, walk while grounded and land their jumps.
+        walker.GetComponent<Rigidbody2D>().gravityScale = 1f;
+        walker.GetComponent<EnemyMovement>().ignoreBlockCollision = false;
         GameObject flyer = MakeEnemy("Flyer", EnemyMovement.MovementType.TypeB, 2, 2f, 1f);
         flyer.GetComponent<EnemyMovement>().verticalMovementRange = 0.4f;
         manager.enemyWaves = new[]
@@ -252,7 +256,7 @@ public static class StageScenes
     static GameObject MakeEnemy(string name, EnemyMovement.MovementType type, int hitPoints, float speed, float size)
     {
         GameObject enemy = Build.Prefab(name, "Enemy", "Enemy");
-        // No gravity: enemies ignore the ground's collisions, so they fly.
+        // No gravity, and EnemyMovement.ignoreBlockCollision left on: an enemy flies unless set to walk.
         Body(enemy, name, size, size, 0f);
         RuntimeAnimatorController animation = new RuntimeAnimatorController { name = name + "Animation" };
         enemy.AddComponent<Animator>().runtimeAnimatorController = animation;
@@ -353,7 +357,8 @@ public static class StageScenes
         };
     }
 
-    // Enemies pass through the ground and through each other.
+    // Enemies pass through each other, and through the ground until EnemyMovement sets that pair from its
+    // ignoreBlockCollision.
     static void Collisions(params GameObject[] enemies)
     {
         DisableCollisions disable = Build.Make<DisableCollisions>("DisableCollisions");

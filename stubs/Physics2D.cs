@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's 2D physics: written from what src/ calls, not from the engine's code.
-// Bodies move by velocity and gravity only; there is no collision response. Overlaps of collider boxes
-// raise OnTriggerEnter2D / OnCollisionEnter2D once, when a pair begins to overlap.
+// Bodies move by velocity and gravity; the one collision response is landing: a falling dynamic body stops on
+// the top of a solid collider that has no body. Overlaps of collider boxes raise OnTriggerEnter2D /
+// OnCollisionEnter2D once, when a pair begins to overlap.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -124,8 +125,14 @@ namespace UnityEngine
 
     public class PlatformEffector2D : Behaviour
     {
-        // Settings only: nothing here changes how bodies move.
+        // One-way setting, read as EffectorDirectionController maps it: the pass direction is down at 0, left at
+        // 90, up at 180, right at 270. A falling body lands on the collider unless it passes down.
         public float rotationalOffset;
+
+        internal bool PassesDown()
+        {
+            return enabled && Mathf.Cos(rotationalOffset * Mathf.Deg2Rad) > 0.5f;
+        }
     }
 
     // What one side of a contact is told about the other side.
@@ -328,7 +335,7 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        // One physics step, run by the engine after each FixedUpdate: find new overlaps, move bodies, then report.
+        // One physics step, run by the engine after each FixedUpdate: move and land bodies, find new overlaps, then report.
         internal static void Simulate(float dt)
         {
             List<Collider2D> colliders = new List<Collider2D>();
@@ -337,6 +344,16 @@ namespace UnityEngine
                 if (collider.Usable())
                 {
                     colliders.Add(collider);
+                }
+            }
+
+            foreach (Rigidbody2D body in Engine.Live<Rigidbody2D>())
+            {
+                if (body.simulated && body.gameObject.activeInHierarchy)
+                {
+                    float before = body.transform.position.y;
+                    body.Step(dt);
+                    Land(body, colliders, before - body.transform.position.y);
                 }
             }
 
@@ -368,16 +385,6 @@ namespace UnityEngine
             }
             touching = now;
 
-            // Bodies move after the overlaps are found, so contacts are where the game's code left its
-            // objects; with no collision response, a body held by the code (on the ground) is found there.
-            foreach (Rigidbody2D body in Engine.Live<Rigidbody2D>())
-            {
-                if (body.simulated && body.gameObject.activeInHierarchy)
-                {
-                    body.Step(dt);
-                }
-            }
-
             // Messages go out after the step, so handlers may change the world freely.
             foreach ((Collider2D a, Collider2D b, bool trigger) in begun)
             {
@@ -400,12 +407,62 @@ namespace UnityEngine
             {
                 return false;
             }
-            if ((ignoredLayers[a.gameObject.layer & 31] & (1 << b.gameObject.layer)) != 0 || ignoredPairs.Contains(Key(a, b)))
+            if (Ignored(a, b))
             {
                 return false;
             }
             // Solid contacts need at least one dynamic (non-kinematic) body; triggers only need a body.
             return trigger || (aBody != null && !aBody.isKinematic) || (bBody != null && !bBody.isKinematic);
+        }
+
+        // Pairs turned off with IgnoreLayerCollision or IgnoreCollision.
+        private static bool Ignored(Collider2D a, Collider2D b)
+        {
+            return (ignoredLayers[a.gameObject.layer & 31] & (1 << b.gameObject.layer)) != 0 || ignoredPairs.Contains(Key(a, b));
+        }
+
+        // Landing: a dynamic body that fell `fallen` this step onto the top of a solid collider with no body is set
+        // on that top and stops falling. Triggers, ignored pairs and one-way platforms that pass down let it through.
+        private static void Land(Rigidbody2D body, List<Collider2D> colliders, float fallen)
+        {
+            if (body.isKinematic || fallen <= 0f)
+            {
+                return;
+            }
+            float rise = -1f;
+            foreach (Collider2D own in colliders)
+            {
+                if (own.isTrigger || own.attachedRigidbody != body)
+                {
+                    continue;
+                }
+                own.GetBox(out Vector2 min, out Vector2 max);
+                foreach (Collider2D ground in colliders)
+                {
+                    if (ground.isTrigger || ground.attachedRigidbody != null || Ignored(own, ground))
+                    {
+                        continue;
+                    }
+                    PlatformEffector2D effector = ground.GetComponent<PlatformEffector2D>();
+                    if (effector != null && effector.PassesDown())
+                    {
+                        continue;
+                    }
+                    ground.GetBox(out Vector2 groundMin, out Vector2 groundMax);
+                    // The top lies between the body's bottom before the step (with a little slack) and after it.
+                    bool withinWidth = min.x < groundMax.x && groundMin.x < max.x;
+                    if (withinWidth && min.y <= groundMax.y && min.y + fallen >= groundMax.y - 0.001f)
+                    {
+                        rise = Math.Max(rise, groundMax.y - min.y);
+                    }
+                }
+            }
+            if (rise >= 0f)
+            {
+                Vector3 p = body.transform.position;
+                body.transform.position = new Vector3(p.x, p.y + rise, p.z);
+                body.velocity = new Vector2(body.velocity.x, 0f);
+            }
         }
 
         // Tells the side `self` about `other`: its own object, and its body's object if that is another one.

@@ -91,9 +91,9 @@ public class EnemyTests : GameTest
         Assert.Equal(70, GameManager.instance.GetScore());
     }
 
-    // From (-7, 1), up and to the left of the player at (-5, -3), after half a second.
+    // From (-7, 1), up and to the left of the player at (-5, -3), after half a second. The walker falls as it goes.
     [Theory]
-    [InlineData(Movement.TypeA, -6.25f, 1f)]
+    [InlineData(Movement.TypeA, -6.25f, -0.35f)]
     [InlineData(Movement.TypeE, -7.75f, 1f)]
     [InlineData(Movement.TypeH, -6.665f, 0.329f)]
     [InlineData(Movement.TypeF, 7.111f, 0f)]
@@ -104,6 +104,11 @@ public class EnemyTests : GameTest
         GameObject enemy = UnityEngine.Object.Instantiate(Walker(), new Vector3(-7f, 1f, 0f), Quaternion.identity);
         EnemyMovement movement = enemy.GetComponent<EnemyMovement>();
         movement.movementType = type;
+        if (type != Movement.TypeA)
+        {
+            // The other types fly, as the stage's flyers do.
+            enemy.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        }
         movement.TypeIspawnPosition = new Vector3(2f, 0f, 0f);
         // TypeI drifts only with the Fire pattern.
         enemy.GetComponent<EnemyShooting>().bulletPattern = Pattern.Fire;
