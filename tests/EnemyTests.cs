@@ -91,6 +91,22 @@ public class EnemyTests : GameTest
         Assert.Equal(70, GameManager.instance.GetScore());
     }
 
+    [Fact]
+    public void AWalkerStandsJumpsWhenThePlayerJumpsLandsBackAndWalksOn()
+    {
+        Load("Stage1");
+        Transform walker = UnityEngine.Object.Instantiate(Walker(), new Vector3(-8f, -2.5f, 0f), Quaternion.identity).transform;
+        Run("frames 30");
+        Assert.Equal(-3f, walker.position.y, 3);
+        Run("press UpArrow");
+        float highest = walker.position.y;
+        Assert.True(RunUntil(() => (highest = Math.Max(highest, walker.position.y)) > 0f && walker.position.y < -2.9f, 300));
+        float landed = walker.position.x;
+        Run("frames 30");
+        Assert.Equal(-3f, walker.position.y, 3);
+        Assert.True(walker.position.x > landed + 0.5f);
+    }
+
     // From (-7, 1), up and to the left of the player at (-5, -3), after half a second. The walker falls as it goes.
     [Theory]
     [InlineData(Movement.TypeA, -6.25f, -0.35f)]

@@ -30,6 +30,18 @@ public class StageTests : GameTest
     }
 
     [Fact]
+    public void ThePlayerLandsOnThePlatformFiresFromThereAndDownDropsItThroughToTheGround()
+    {
+        Load("Stage1");
+        Transform player = Player().transform;
+        Run("press RightArrow 40", "press UpArrow", "frames 260", "button Fire1");
+        Assert.Equal(-1f, player.position.y, 3);
+        Assert.Equal(-1f, Assert.Single(All<Bullet>()).transform.position.y, 3);
+        Run("press DownArrow", "frames 60");
+        Assert.Equal(-3f, player.position.y, 3);
+    }
+
+    [Fact]
     public void AShotKnocksBackAndFlashesAnEnemyAndAKillScoresCountsForTheWaveAndExplodes()
     {
         Load("Stage1");
