@@ -15,7 +15,8 @@ public static class StageScenes
     const float PlayerLowestY = -3f;
     const float GroundY = PlayerLowestY - 1f;
 
-    // Shots fly at the shooter's centre height. Enemies hover there, their ground checks clear of the ground.
+    // Enemies appear half a unit above a standing player: walkers drop onto the ground, level with it, and
+    // flyers bob about this height. Shots fly at the shooter's centre height.
     const float EnemyY = -2.5f;
 
     // Shared by the parts of the stage being built.
@@ -35,7 +36,7 @@ public static class StageScenes
     static void BuildStage1()
     {
         EnemyManager manager = BuildStage("Stage1", 6);
-        GameObject walker = MakeEnemy("Walker", EnemyMovement.MovementType.TypeA, EnemyShooting.BulletPattern.Straight, 2, 1.5f, 1f);
+        GameObject walker = Walk(MakeEnemy("Walker", EnemyMovement.MovementType.TypeA, EnemyShooting.BulletPattern.Straight, 2, 1.5f, 1f));
         GameObject flyer = MakeEnemy("Flyer", EnemyMovement.MovementType.TypeB, EnemyShooting.BulletPattern.Wave, 2, 2f, 1f);
         flyer.GetComponent<EnemyMovement>().verticalMovementRange = 0.4f;
         GameObject charger = MakeEnemy("Charger", EnemyMovement.MovementType.TypeC, EnemyShooting.BulletPattern.Laser, 2, 0.5f, 1f);
@@ -49,7 +50,7 @@ public static class StageScenes
         dash.originalSprite = dasher.GetComponent<SpriteRenderer>().sprite;
         dash.acceleratedSprite = Build.Sprite("DasherSpeedLines", 1f, 1f);
         GameObject rusher = MakeEnemy("Rusher", EnemyMovement.MovementType.TypeH, EnemyShooting.BulletPattern.Homing, 2, 1.5f, 1f);
-        GameObject creeper = MakeEnemy("Creeper", EnemyMovement.MovementType.TypeJ, EnemyShooting.BulletPattern.Spiral, 2, 1f, 1f);
+        GameObject creeper = Walk(MakeEnemy("Creeper", EnemyMovement.MovementType.TypeJ, EnemyShooting.BulletPattern.Spiral, 2, 1f, 1f));
         manager.enemyWaves = new[]
         {
             Wave(walker, GroundStrip("GrassBlock", -2f), "Stage1Wave1BGM", 4, 2, 4f),
@@ -107,7 +108,6 @@ public static class StageScenes
         GameObject camera = Build.Make("Main Camera", new Vector3(0f, 0f, -10f));
         camera.tag = "MainCamera";
         Camera view = camera.AddComponent<Camera>();
-        view.orthographic = true;
         view.orthographicSize = ViewSize;
 
         // The screen-space UI: score, lives, item score, fade.
@@ -276,7 +276,7 @@ public static class StageScenes
     static GameObject MakeEnemy(string name, EnemyMovement.MovementType type, EnemyShooting.BulletPattern pattern, int hitPoints, float speed, float size)
     {
         GameObject enemy = Build.Prefab(name, "Enemy", "Enemy");
-        // No gravity: enemies ignore the ground's collisions, so they fly.
+        // No gravity, and EnemyMovement.ignoreBlockCollision left on: an enemy flies unless set to walk.
         Body(enemy, name, size, size, 0f);
         RuntimeAnimatorController animation = new RuntimeAnimatorController { name = name + "Animation" };
         enemy.AddComponent<Animator>().runtimeAnimatorController = animation;
@@ -330,6 +330,14 @@ public static class StageScenes
         bar.AddComponent<BillBoard>();
         boss.AddComponent<EnemyHealthUI>().healthSlider = slider;
         return boss;
+    }
+
+    // Walkers and creepers fall and meet the ground: they stand on it, walk while grounded and land their jumps.
+    static GameObject Walk(GameObject enemy)
+    {
+        enemy.GetComponent<Rigidbody2D>().gravityScale = 1f;
+        enemy.GetComponent<EnemyMovement>().ignoreBlockCollision = false;
+        return enemy;
     }
 
     // Stands still at the right, shows a warning where it stands before each volley, and changes places.
@@ -409,7 +417,8 @@ public static class StageScenes
         };
     }
 
-    // Enemies pass through the ground and through each other.
+    // Enemies pass through each other, and through the ground until EnemyMovement sets that pair from its
+    // ignoreBlockCollision.
     static void Collisions(params GameObject[] enemies)
     {
         DisableCollisions disable = Build.Make<DisableCollisions>("DisableCollisions");

@@ -57,19 +57,12 @@ namespace UnityEngine.EventSystems
 {
     public enum EventTriggerType
     {
-        PointerClick,
-        Select,
-        Deselect
+        Select
     }
 
     public interface ISelectHandler
     {
         void OnSelect(BaseEventData eventData);
-    }
-
-    public interface IDeselectHandler
-    {
-        void OnDeselect(BaseEventData eventData);
     }
 
     public class BaseEventData
@@ -112,7 +105,7 @@ namespace UnityEngine.EventSystems
             get { return selected != null ? selected : null; }
         }
 
-        // Deselect handlers run on the old object, then Select handlers on the new one (active, enabled components only).
+        // Select handlers run on the new object (active, enabled components only).
         public void SetSelectedGameObject(GameObject selected)
         {
             if (selecting)
@@ -127,14 +120,6 @@ namespace UnityEngine.EventSystems
             selecting = true;
             try
             {
-                GameObject previous = currentSelectedGameObject;
-                if (previous != null)
-                {
-                    foreach (IDeselectHandler handler in Handlers<IDeselectHandler>(previous))
-                    {
-                        handler.OnDeselect(new BaseEventData());
-                    }
-                }
                 this.selected = selected;
                 if (selected != null)
                 {
@@ -161,8 +146,9 @@ namespace UnityEngine.EventSystems
 
         // Host-facing mouse click. With null: clicks empty space, so the selection is cleared.
         // With a target: an active interactable Selectable on it becomes selected (otherwise the selection
-        // is cleared, as a press on a non-selectable does), then an active interactable Button runs onClick.
-        public static void Click(GameObject target)
+        // is cleared, as a press on a non-selectable does), then an active interactable Button runs onClick,
+        // or such a dropdown, opened and its item clicked, takes option as its value.
+        public static void Click(GameObject target, int option = -1)
         {
             EventSystem system = current;
             Selectable selectable = target != null ? target.GetComponent<Selectable>() : null;
@@ -175,10 +161,14 @@ namespace UnityEngine.EventSystems
             {
                 button.onClick.Invoke();
             }
+            if (usable && option >= 0 && selectable is TMPro.TMP_Dropdown dropdown)
+            {
+                dropdown.value = option;
+            }
         }
     }
 
-    public class EventTrigger : MonoBehaviour, ISelectHandler, IDeselectHandler
+    public class EventTrigger : MonoBehaviour, ISelectHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -188,7 +178,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
@@ -206,8 +196,6 @@ namespace UnityEngine.EventSystems
         }
 
         public virtual void OnSelect(BaseEventData eventData) => Execute(EventTriggerType.Select, eventData);
-
-        public virtual void OnDeselect(BaseEventData eventData) => Execute(EventTriggerType.Deselect, eventData);
     }
 
     public class BaseInputModule : UIBehaviour
@@ -215,9 +203,9 @@ namespace UnityEngine.EventSystems
     }
 
     // Keyboard navigation for the EventSystem on the same object, when that one is current.
-    // Up/Down (and Left/Right off a slider) move to the nearest usable Selectable that way by the main
-    // axis, ties broken by the distance on the other axis. Left/Right on a slider step its value by a
-    // tenth of its range. Submitting is left to the game's scripts.
+    // Up/Down (and Left/Right off a slider) move to the usable Selectable that way which is nearest and
+    // most in line, as automatic navigation does. Left/Right on a slider step its value by a tenth of its
+    // range. Submitting is left to the game's scripts.
     public class StandaloneInputModule : BaseInputModule
     {
         private void Update()
@@ -280,26 +268,21 @@ namespace UnityEngine.EventSystems
             }
             Vector3 origin = current.transform.position;
             Selectable best = null;
-            float bestMain = float.MaxValue;
-            float bestSide = float.MaxValue;
+            float bestScore = 0f;
             foreach (Selectable s in candidates)
             {
-                if (s.gameObject == current)
+                Vector2 d = s.transform.position - origin;
+                float along = d.x * direction.x + d.y * direction.y;
+                if (s.gameObject == current || along <= 1e-4f)
                 {
                     continue;
                 }
-                Vector3 d = s.transform.position - origin;
-                float main = direction.y != 0f ? d.y * direction.y : d.x * direction.x;
-                float side = Math.Abs(direction.y != 0f ? d.x : d.y);
-                if (main <= 1e-4f)
-                {
-                    continue;
-                }
-                if (main < bestMain - 1e-4f || (Math.Abs(main - bestMain) <= 1e-4f && side < bestSide))
+                // The cosine of the angle off the arrow over the distance: nearer and more in line wins.
+                float score = along / d.sqrMagnitude;
+                if (score > bestScore)
                 {
                     best = s;
-                    bestMain = main;
-                    bestSide = side;
+                    bestScore = score;
                 }
             }
             if (best != null)
@@ -354,13 +337,9 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
     }
 
-    public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-
-        // True between this object's Select and Deselect events.
-        [NonSerialized]
-        protected bool hasSelection;
 
         // Interactable itself and not switched off by a CanvasGroup above it.
         public virtual bool IsInteractable()
@@ -381,10 +360,6 @@ namespace UnityEngine.UI
             }
             return true;
         }
-
-        public virtual void OnSelect(BaseEventData eventData) => hasSelection = true;
-
-        public virtual void OnDeselect(BaseEventData eventData) => hasSelection = false;
     }
 
     public class Button : Selectable

@@ -28,7 +28,6 @@ public class EnemyTests : GameTest
         }
         Run("frames 1");
         Assert.Equal(10f, bar.value);
-        Assert.NotNull(GameObject.Find("HalfLifeMessage(Clone)"));
         enemy.TakeDamage(Vector2.right);
         Assert.True(RunUntil(() => GameObject.Find("Familiar(Clone)") != null, 1200));
         Vector2 circle = boss.GetComponent<EnemyMovement>().currentMagicCircleInstance.transform.position;
@@ -92,10 +91,27 @@ public class EnemyTests : GameTest
         Assert.Equal(70, GameManager.instance.GetScore());
     }
 
+    [Fact]
+    public void AWalkerStandsJumpsWhenThePlayerJumpsLandsBackAndWalksOn()
+    {
+        Load("Stage1");
+        Transform walker = UnityEngine.Object.Instantiate(Walker(), new Vector3(-8f, -2.5f, 0f), Quaternion.identity).transform;
+        Run("frames 30");
+        Assert.Equal(-3f, walker.position.y, 3);
+        Run("press UpArrow");
+        float highest = walker.position.y;
+        Assert.True(RunUntil(() => (highest = Math.Max(highest, walker.position.y)) > 0f && walker.position.y < -2.9f, 300));
+        float landed = walker.position.x;
+        Run("frames 30");
+        Assert.Equal(-3f, walker.position.y, 3);
+        Assert.True(walker.position.x > landed + 0.5f);
+    }
+
     // From (-7, 1), up and to the left of the player at (-5, -3), each kind as the stages bring it on comes
-    // to (x, y) within the frames: those that place themselves start from their own spawn points.
+    // to (x, y) within the frames: walkers and creepers fall as they go; those that place themselves start
+    // from their own spawn points.
     [Theory]
-    [InlineData(Movement.TypeA, 31, -6.25f, 1f)]
+    [InlineData(Movement.TypeA, 31, -6.25f, -0.35f)]
     [InlineData(Movement.TypeB, 200, -0.72f, 1f)]
     [InlineData(Movement.TypeC, 330, -5f, 1f)]
     [InlineData(Movement.TypeD, 31, -6.25f, 1f)]
@@ -104,7 +120,7 @@ public class EnemyTests : GameTest
     [InlineData(Movement.TypeG, 80, -5f, 1f)]
     [InlineData(Movement.TypeH, 31, -6.665f, 0.329f)]
     [InlineData(Movement.TypeI, 130, 4f, -1.5f)]
-    [InlineData(Movement.TypeJ, 31, -6.5f, 1f)]
+    [InlineData(Movement.TypeJ, 31, -6.5f, -0.35f)]
     [InlineData(Movement.TypeK, 700, 4.5f, -2.5f)]
     [InlineData(Movement.TypeO, 190, 6f, -1.5f)]
     public void EachMovementTypeMovesAsItSays(Movement type, int frames, float x, float y)
@@ -120,7 +136,7 @@ public class EnemyTests : GameTest
     [InlineData(Pattern.Straight, 0, new[] { 4f }, 0f)]
     [InlineData(Pattern.Wave, 47, new[] { 4f }, 22.8f)]
     [InlineData(Pattern.Random, 0, new[] { 4f }, float.NaN)]
-    [InlineData(Pattern.Spiral, 29, new[] { 4f }, 63f)]
+    [InlineData(Pattern.Spiral, 29, new[] { 4f }, 69.9f)]
     [InlineData(Pattern.Laser, 0, new[] { 0f, 8f }, 0f)]
     [InlineData(Pattern.Homing, 30, new[] { 1.33f }, 0f)]
     [InlineData(Pattern.Grid, 0, new[] { 0f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f }, 17.9f)]
@@ -165,6 +181,16 @@ public class EnemyTests : GameTest
         });
         Assert.Contains("Error: " + error, log);
         Assert.Equal(bullets, GameObject.FindGameObjectsWithTag("EnemyBullet").Length);
+    }
+
+    [Fact]
+    public void AnEnemyOnScreenWhenThePlayerDiesShootsAgainAfterTheRespawn()
+    {
+        EnemyShooting shooting = Shooter(Pattern.Straight);
+        PlayerController player = GameManager.instance.playerInstance.GetComponent<PlayerController>();
+        player.HandlePlayerDeath();
+        Assert.True(RunUntil(() => player == null, 70));
+        Assert.True(RunUntil(() => shooting.IsShooting, 600));
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -31,10 +30,21 @@ public class StageTests : GameTest
     }
 
     [Fact]
+    public void ThePlayerLandsOnThePlatformFiresFromThereAndDownDropsItThroughToTheGround()
+    {
+        Load("Stage1");
+        Transform player = Player().transform;
+        Run("press RightArrow 40", "press UpArrow", "frames 260", "button Fire1");
+        Assert.Equal(-1f, player.position.y, 3);
+        Assert.Equal(-1f, Assert.Single(All<Bullet>()).transform.position.y, 3);
+        Run("press DownArrow", "frames 60");
+        Assert.Equal(-3f, player.position.y, 3);
+    }
+
+    [Fact]
     public void AShotKnocksBackAndFlashesAnEnemyAndAKillScoresCountsForTheWaveAndExplodes()
     {
         Load("Stage1");
-        EnemyManager manager = UnityEngine.Object.FindObjectOfType<EnemyManager>();
         Assert.True(RunUntil(() => All<Enemy>().Length > 0, 400));
         Run("press X");
         Assert.True(RunUntil(() => Score() > 0, 120));
@@ -47,8 +57,11 @@ public class StageTests : GameTest
         Run("frames 30", "press X");
         Assert.True(RunUntil(() => enemy.hitPoints == 0, 120));
         Assert.Equal(20 + 20 + 50, Score());
-        Assert.Equal(1, typeof(EnemyManager).GetField("enemiesDefeated", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager));
         Assert.NotNull(GameObject.Find("Explosion(Clone)"));
+        // With the next batch's two, the wave's fourth defeat ends it and the ground changes.
+        Assert.True(RunUntil(() => All<Enemy>().Length == 3, 300));
+        KillAll();
+        Assert.True(RunUntil(() => GameObject.Find("RockBlock(Clone)") != null, 120));
     }
 
     [Fact]
@@ -66,12 +79,24 @@ public class StageTests : GameTest
         Assert.Equal(1, player.playerLife);
         Assert.Equal(1, Icons());
 
-        // The last life goes by a touch: a bullet's killing blow runs the death twice.
         Touch(walker, player);
         Run("frames 40");
         Assert.True(player == null);
         Assert.Equal(3, Assert.Single(All<PlayerController>()).playerLife);
         Assert.Equal(3, Icons());
+    }
+
+    [Fact]
+    public void ABulletsKillingHitTakesOneLifeAndRespawnsOnePlayer()
+    {
+        Load("Stage1");
+        GameObject walker = UnityEngine.Object.FindObjectOfType<EnemyManager>().enemyWaves[0].enemyPrefab;
+        PlayerController player = Player();
+        player.playerLife = 1;
+        UnityEngine.Object.Instantiate(walker.GetComponent<EnemyShooting>().enemyBulletPrefab, player.transform.position, Quaternion.identity);
+        Run("frames 70");
+        Assert.True(player == null);
+        Assert.Equal(3, Assert.Single(All<PlayerController>()).playerLife);
     }
 
     [Theory]
