@@ -63,8 +63,8 @@ public static class StageScenes
         Collisions(walker, flyer, charger, matcher, wanderer, gunner, dasher, rusher, creeper);
     }
 
-    // Two waves: the boss, who summons familiars from its magic circle once at half life; then a funnel
-    // caster and a funnel-then-charge enemy, who settle above the player and fire from there.
+    // Two waves: a funnel caster and a funnel-then-charge enemy, who settle above the player and fire from
+    // there; then the boss, who summons familiars from its magic circle once at half life.
     static void BuildBossRush()
     {
         EnemyManager manager = BuildStage("BossRUSH", 2);
@@ -72,13 +72,14 @@ public static class StageScenes
         familiar.GetComponent<EnemyMovement>().verticalMovementRange = 0.4f;
         GameObject boss = Boss(familiar);
         GameObject caster = Funnel("Caster", EnemyMovement.MovementType.TypeI, EnemyShooting.BulletPattern.Fire);
-        caster.GetComponent<EnemyMovement>().TypeIspawnPosition = new Vector3(5f, -1.5f, 0f);
+        caster.GetComponent<EnemyMovement>().TypeIspawnPosition = new Vector3(6f, -1.5f, 0f);
         GameObject bomber = Funnel("Bomber", EnemyMovement.MovementType.TypeO, EnemyShooting.BulletPattern.Explosive);
-        bomber.GetComponent<EnemyMovement>().TypeOspawnPosition = new Vector3(7f, -1.5f, 0f);
+        // The bomber comes on in front of the caster and moves away from it, so their paths never cross.
+        bomber.GetComponent<EnemyMovement>().TypeOspawnPosition = new Vector3(3f, -1.5f, 0f);
         manager.enemyWaves = new[]
         {
-            Wave(boss, GroundStrip("AltarBlock", -2f), "BossBGM", 1, 1, 3f),
-            Wave(caster, GroundStrip("ShrineBlock", -2f), "FunnelBGM", 1, 1, 3f, bomber)
+            Wave(caster, GroundStrip("ShrineBlock", -2f), "FunnelBGM", 1, 1, 3f, bomber),
+            Wave(boss, GroundStrip("AltarBlock", -2f), "BossBGM", 1, 1, 3f)
         };
         Collisions(boss, familiar, caster, bomber);
 

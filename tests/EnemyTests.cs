@@ -11,9 +11,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void TheBossBarFollowsItsHitPointsAndBelowHalfItWarnsAndSummonsSixFromTheMagicCircle()
     {
-        Load("BossRUSH");
-        Assert.True(RunUntil(() => GameObject.Find("Boss(Clone)") != null, 600));
-        GameObject boss = GameObject.Find("Boss(Clone)");
+        GameObject boss = Boss();
         Enemy enemy = boss.GetComponent<Enemy>();
         Slider bar = boss.GetComponentInChildren<Slider>();
         for (int i = 0; i < 40 && enemy.hitPoints == 20; i++)
@@ -39,7 +37,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void TheMagicCircleSpinsAndScrollsItsTextureAndTheHealthBarFacesTheCamera()
     {
-        Load("BossRUSH");
+        Boss();
         Assert.True(RunUntil(() => GameObject.Find("MagicCircle(Clone)") != null, 1500));
         GameObject circle = GameObject.Find("MagicCircle(Clone)");
         Func<double> turn = () =>
@@ -59,9 +57,7 @@ public class EnemyTests : GameTest
     [Fact]
     public void TheBossShowsItsHalfMessageAtHalfItsHitPointsAndItsLowMessageAtAFifth()
     {
-        Load("BossRUSH");
-        Assert.True(RunUntil(() => GameObject.Find("Boss(Clone)") != null, 600));
-        Enemy boss = GameObject.Find("Boss(Clone)").GetComponent<Enemy>();
+        Enemy boss = Boss().GetComponent<Enemy>();
         Run("frames 1");
         int half = 0, low = 0;
         while (boss.hitPoints > 1)
@@ -119,10 +115,10 @@ public class EnemyTests : GameTest
     [InlineData(Movement.TypeF, 31, 7.111f, 0f)]
     [InlineData(Movement.TypeG, 80, -5f, 1f)]
     [InlineData(Movement.TypeH, 31, -6.665f, 0.329f)]
-    [InlineData(Movement.TypeI, 130, 4f, -1.5f)]
+    [InlineData(Movement.TypeI, 130, 5f, -1.5f)]
     [InlineData(Movement.TypeJ, 31, -6.5f, -0.35f)]
     [InlineData(Movement.TypeK, 700, 4.5f, -2.5f)]
-    [InlineData(Movement.TypeO, 190, 6f, -1.5f)]
+    [InlineData(Movement.TypeO, 190, 2f, -1.5f)]
     public void EachMovementTypeMovesAsItSays(Movement type, int frames, float x, float y)
     {
         GameObject prefab = Prefab(e => e.GetComponent<EnemyMovement>().movementType == type);
@@ -231,6 +227,16 @@ public class EnemyTests : GameTest
             }
         }
         throw new InvalidOperationException("No enemy of the stages matches.");
+    }
+
+    // BossRUSH played to its last wave, the boss, by clearing the funnels before it.
+    static GameObject Boss()
+    {
+        Load("BossRUSH");
+        Assert.True(RunUntil(() => GameObject.Find("Bomber(Clone)") != null, 1200));
+        KillAll();
+        Assert.True(RunUntil(() => GameObject.Find("Boss(Clone)") != null, 900));
+        return GameObject.Find("Boss(Clone)");
     }
 
     static GameObject Walker()

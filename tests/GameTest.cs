@@ -54,6 +54,19 @@ public abstract class GameTest
         return done();
     }
 
+    // Every enemy on screen takes hits until it dies.
+    protected static void KillAll()
+    {
+        Run("frames 1");
+        foreach (Enemy enemy in UnityEngine.Object.FindObjectsOfType<Enemy>())
+        {
+            while (enemy.hitPoints > 0)
+            {
+                enemy.TakeDamage(Vector2.right);
+            }
+        }
+    }
+
     protected static Transform[] Named(string name)
     {
         return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name).ToArray();

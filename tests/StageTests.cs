@@ -268,18 +268,6 @@ public class StageTests : GameTest
     }
 
     // Enemies spawned this frame have not started yet, hence the frame first.
-    static void KillAll()
-    {
-        Run("frames 1");
-        foreach (Enemy enemy in All<Enemy>())
-        {
-            while (enemy.hitPoints > 0)
-            {
-                enemy.TakeDamage(Vector2.right);
-            }
-        }
-    }
-
     // An enemy of the stage appears against the player for a frame.
     static void Touch(GameObject enemyPrefab, PlayerController player)
     {
