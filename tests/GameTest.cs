@@ -54,7 +54,8 @@ public abstract class GameTest
         return done();
     }
 
-    // Every enemy on screen takes hits until it dies.
+    // Every enemy on screen takes hits until it dies. Enemies spawned this frame have not started yet, hence
+    // the frame first.
     protected static void KillAll()
     {
         Run("frames 1");

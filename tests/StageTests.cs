@@ -267,7 +267,6 @@ public class StageTests : GameTest
         return GameObject.Find("LifePanel").transform.Cast<Transform>().Count(icon => icon.gameObject.activeSelf);
     }
 
-    // Enemies spawned this frame have not started yet, hence the frame first.
     // An enemy of the stage appears against the player for a frame.
     static void Touch(GameObject enemyPrefab, PlayerController player)
     {
