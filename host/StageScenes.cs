@@ -39,7 +39,7 @@ public static class StageScenes
         GameObject walker = Walk(MakeEnemy("Walker", EnemyMovement.MovementType.TypeA, EnemyShooting.BulletPattern.Straight, 2, 1.5f, 1f));
         GameObject flyer = MakeEnemy("Flyer", EnemyMovement.MovementType.TypeB, EnemyShooting.BulletPattern.Wave, 2, 2f, 1f);
         flyer.GetComponent<EnemyMovement>().verticalMovementRange = 0.4f;
-        GameObject charger = MakeEnemy("Charger", EnemyMovement.MovementType.TypeC, EnemyShooting.BulletPattern.Laser, 2, 0.5f, 1f);
+        GameObject charger = Walk(MakeEnemy("Charger", EnemyMovement.MovementType.TypeC, EnemyShooting.BulletPattern.Laser, 2, 0.5f, 1f));
         charger.GetComponent<EnemyMovement>().typeCAnimatorController = new RuntimeAnimatorController { name = "ChargerChargeAnimation" };
         GameObject matcher = MakeEnemy("Matcher", EnemyMovement.MovementType.TypeD, EnemyShooting.BulletPattern.Random, 2, 1.5f, 1f);
         matcher.GetComponent<EnemyMovement>().verticalMovementRange = 0.4f;
@@ -333,7 +333,7 @@ public static class StageScenes
         return boss;
     }
 
-    // Walkers and creepers fall and meet the ground: they stand on it, walk while grounded and land their jumps.
+    // Walkers, chargers and creepers fall and meet the ground: they stand on it, walk while grounded and land their jumps.
     static GameObject Walk(GameObject enemy)
     {
         enemy.GetComponent<Rigidbody2D>().gravityScale = 1f;

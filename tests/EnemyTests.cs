@@ -103,13 +103,25 @@ public class EnemyTests : GameTest
         Assert.True(walker.position.x > landed + 0.5f);
     }
 
+    // Off the screen, EnemyManager puts an enemy back at an edge at any height; a charger then falls to the
+    // ground, where the player's shots reach it.
+    [Fact]
+    public void AChargerOffTheScreenComesBackAtAnEdgeAndFallsToTheGround()
+    {
+        GameObject prefab = Prefab(e => e.GetComponent<EnemyMovement>().movementType == Movement.TypeC);
+        Transform charger = UnityEngine.Object.Instantiate(prefab, new Vector3(0f, 8f, 0f), Quaternion.identity).transform;
+        Run("frames 1");
+        Assert.Equal(Camera.main.orthographicSize * Camera.main.aspect, Math.Abs(charger.position.x), 2);
+        Assert.True(RunUntil(() => Math.Abs(charger.position.y + 3f) < 0.05f, 120), charger.position.ToString());
+    }
+
     // From (-7, 1), up and to the left of the player at (-5, -3), each kind as the stages bring it on comes
-    // to (x, y) within the frames: walkers and creepers fall as they go; those that place themselves start
+    // to (x, y) within the frames: walkers, chargers and creepers fall as they go; those that place themselves start
     // from their own spawn points.
     [Theory]
     [InlineData(Movement.TypeA, 31, -6.25f, -0.35f)]
     [InlineData(Movement.TypeB, 200, -0.72f, 1f)]
-    [InlineData(Movement.TypeC, 330, -5f, 1f)]
+    [InlineData(Movement.TypeC, 60, -7f, -3f)]
     [InlineData(Movement.TypeD, 31, -6.25f, 1f)]
     [InlineData(Movement.TypeE, 61, -8f, 1f)]
     [InlineData(Movement.TypeF, 31, 7.111f, 0f)]
