@@ -89,8 +89,7 @@ public class GameManager : MonoBehaviour
             }
             SpawnPlayer();
 
-            // This reset runs after LoadScore, so extraLivesGiven keeps the loaded value while
-            // score drops to zero.
+            // This reset runs after LoadScore; it drops the score and the extra lives it had earned.
             if (resetScoreOnAwake)
             {
                 ResetScore(); // スコアをリセット
@@ -405,6 +404,7 @@ public class GameManager : MonoBehaviour
     public void ResetScore()
     {
         score = 0;
+        extraLivesGiven = 0;
         UpdateScoreText();
     }
     void UpdateScoreText()

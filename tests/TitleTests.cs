@@ -43,6 +43,30 @@ public class TitleTests : GameTest, IDisposable
         Assert.True(Application.QuitRequested);
     }
 
+    // The game over keeps its score as LastScore, which New Game saves again and Stage1 loads before its reset.
+    [Fact]
+    public void ANewGameAfterAGameOverPastTenThousandStillEarnsALifeAtTenThousand()
+    {
+        Load("Stage1");
+        GameManager.instance.AddScore(10000);
+        for (int life = 3; life > 0; life--)
+        {
+            GameManager.instance.playerInstance.GetComponent<PlayerController>().HandlePlayerDeath();
+            Run("frames 70");
+        }
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Scoretitle", 300));
+        Run("frames 120", "click ReturnButton");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Title", 300));
+        Run("frames 3", "press X");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "story", 300));
+        Run("press Escape");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Stage1", 300));
+        Assert.Equal(10000, PlayerPrefs.GetInt("LastScore"));
+        PlayerController player = GameManager.instance.playerInstance.GetComponent<PlayerController>();
+        GameManager.instance.AddScore(10000);
+        Assert.Equal(4, player.playerLife);
+    }
+
     [Fact]
     public void StoryWithoutNewGameStartsTheScenarioAtItsDefault()
     {
