@@ -333,7 +333,8 @@ public static class StageScenes
         return boss;
     }
 
-    // Walkers, chargers and creepers fall and meet the ground: they stand on it, walk while grounded and land their jumps.
+    // Walkers, chargers and creepers fall and meet the ground: they stand on it, walk while grounded and land
+    // their jumps.
     static GameObject Walk(GameObject enemy)
     {
         enemy.GetComponent<Rigidbody2D>().gravityScale = 1f;
