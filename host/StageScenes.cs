@@ -41,6 +41,9 @@ public static class StageScenes
         flyer.GetComponent<EnemyMovement>().verticalMovementRange = 0.4f;
         GameObject charger = Walk(MakeEnemy("Charger", EnemyMovement.MovementType.TypeC, EnemyShooting.BulletPattern.Laser, 2, 0.5f, 1f));
         charger.GetComponent<EnemyMovement>().typeCAnimatorController = new RuntimeAnimatorController { name = "ChargerChargeAnimation" };
+        // It falls and stands on the ground, but its ground check at its centre never meets it, so it never
+        // walks or jumps and its charges run their length.
+        charger.GetComponent<EnemyMovement>().groundCheck.localPosition = Vector3.zero;
         GameObject matcher = MakeEnemy("Matcher", EnemyMovement.MovementType.TypeD, EnemyShooting.BulletPattern.Random, 2, 1.5f, 1f);
         matcher.GetComponent<EnemyMovement>().verticalMovementRange = 0.4f;
         GameObject wanderer = Wanderer();
@@ -333,8 +336,8 @@ public static class StageScenes
         return boss;
     }
 
-    // Walkers, chargers and creepers fall and meet the ground: they stand on it, walk while grounded and land
-    // their jumps.
+    // Walkers, chargers and creepers fall and meet the ground: they stand on it; walkers and creepers walk
+    // while grounded and land their jumps.
     static GameObject Walk(GameObject enemy)
     {
         enemy.GetComponent<Rigidbody2D>().gravityScale = 1f;

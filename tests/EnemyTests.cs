@@ -116,12 +116,12 @@ public class EnemyTests : GameTest
     }
 
     // From (-7, 1), up and to the left of the player at (-5, -3), each kind as the stages bring it on comes
-    // to (x, y) within the frames: walkers, chargers and creepers fall as they go; those that place themselves
-    // start from their own spawn points.
+    // to (x, y) within the frames: walkers, chargers and creepers fall as they go, and a charger charges along
+    // the ground into the player; those that place themselves start from their own spawn points.
     [Theory]
     [InlineData(Movement.TypeA, 31, -6.25f, -0.35f)]
     [InlineData(Movement.TypeB, 200, -0.72f, 1f)]
-    [InlineData(Movement.TypeC, 60, -7f, -3f)]
+    [InlineData(Movement.TypeC, 210, -6f, -3f)]
     [InlineData(Movement.TypeD, 31, -6.25f, 1f)]
     [InlineData(Movement.TypeE, 61, -8f, 1f)]
     [InlineData(Movement.TypeF, 31, 7.111f, 0f)]
