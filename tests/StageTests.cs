@@ -211,6 +211,22 @@ public class StageTests : GameTest
     }
 
     [Fact]
+    public void WaveThreesChargersStayOnTheGroundOnceTheMatchersCome()
+    {
+        Load("Stage1");
+        EnemyManager manager = UnityEngine.Object.FindObjectOfType<EnemyManager>();
+        while (manager.GetCurrentWaveIndex() < 2)
+        {
+            Assert.True(RunUntil(() => All<Enemy>().Any(e => e.hitPoints > 0), 900));
+            KillAll();
+        }
+        Assert.True(RunUntil(() => GameObject.Find("Matcher(Clone)") != null, 900));
+        Run("frames 300");
+        Assert.NotEmpty(Named("Charger(Clone)"));
+        Assert.All(Named("Charger(Clone)"), c => Assert.Equal(-3f, c.position.y, 1));
+    }
+
+    [Fact]
     public void AdditionalEnemiesRaiseTheWavesCountAndTheWaveEndsAtThatManyDefeats()
     {
         Load("Stage1");
