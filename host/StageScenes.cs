@@ -46,7 +46,8 @@ public static class StageScenes
         charger.GetComponent<EnemyMovement>().groundCheck.localPosition = Vector3.zero;
         GameObject matcher = MakeEnemy("Matcher", EnemyMovement.MovementType.TypeD, EnemyShooting.BulletPattern.Random, 2, 1.5f, 1f);
         matcher.GetComponent<EnemyMovement>().verticalMovementRange = 0.4f;
-        // It flies beside the chargers and keeps the shared Enemy/Ground collision on, so they stay on the ground.
+        // It flies beside the chargers and keeps the shared Enemy/Ground collision on, so they stay on the
+        // ground.
         matcher.GetComponent<EnemyMovement>().ignoreBlockCollision = false;
         GameObject wanderer = Wanderer();
         GameObject gunner = Gunner();
