@@ -95,7 +95,7 @@ public static class StageScenes
         drifter.movementType = MovingEnemy.MovementType.Type2;
         sylaro_rotate rune = Scenery("RuneRing", new Vector3(4.5f, 2f, 1f), 3f).AddComponent<sylaro_rotate>();
         rune.rotate_z = 20f;
-        // EnemySpawner is left out: with a one-enemy wave its loop never yields, and it would double the waves.
+        // EnemySpawner is left out: it would double the waves.
     }
 
     // Everything a stage has apart from its waves and enemies; returns its EnemyManager.

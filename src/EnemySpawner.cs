@@ -22,8 +22,7 @@ public class EnemySpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// The outer loop never waits between waves. If the wave index does not advance and the wave's
-    /// enemiesPerWave is zero or below, it loops without yielding and freezes the game.
+    /// Spawns the current wave once, then waits for EnemyManager to move on to another wave.
     /// </summary>
     private IEnumerator SpawnEnemies()
     {
@@ -76,6 +75,8 @@ public class EnemySpawner : MonoBehaviour
                     yield return new WaitForSeconds(batchInterval);
                 }
             }
+
+            yield return new WaitUntil(() => enemyManager.GetCurrentWaveIndex() != currentWave);
         }
     }
 }

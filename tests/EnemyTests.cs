@@ -211,6 +211,17 @@ public class EnemyTests : GameTest
         Assert.False(Physics2D.GetIgnoreLayerCollision(enemy, LayerMask.NameToLayer("Player")));
     }
 
+    // A spawner brings on the wave's four walkers two by two, then waits for the next wave.
+    [Fact]
+    public void ASpawnerSpawnsTheWaveOnceAndWaitsForTheNext()
+    {
+        Load("Stage1");
+        EnemySpawner spawner = new GameObject("EnemySpawner").AddComponent<EnemySpawner>();
+        spawner.spawnPositions = new[] { new Vector2(5.5f, -2.5f), new Vector2(7f, -2.5f) };
+        Run("frames 300");
+        Assert.Equal(4, Named("Walker(Clone)").Length);
+    }
+
     // The stages' enemy that fires the pattern (a Stage1 walker with it otherwise), put at the right, once it
     // has found the player.
     static EnemyShooting Shooter(Pattern pattern, bool withoutAnimator = false)
