@@ -156,8 +156,6 @@ public class EnemyShooting : MonoBehaviour
             if (bulletPattern == BulletPattern.Fire)
             {
                 IsShooting = true;
-                // FirePattern never finishes by itself, so this yield does not return; IsShooting
-                // stays true and movement is not resumed afterwards.
                 yield return FirePattern(); // 由 FirePattern 控制動畫
 
                 IsShooting = false;
@@ -636,7 +634,7 @@ public class EnemyShooting : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs forever, so the caller's yield never returns. Only TypeI enemies fire: each volley
+    /// One volley per call, so the caller's yield returns. Only TypeI enemies fire: the volley
     /// waits for movement to end, plays the animation, and 0.7 s later shoots 10 double-size
     /// bullets 0.2 s apart, followed by a 1 s rest.
     /// </summary>
@@ -715,6 +713,9 @@ public class EnemyShooting : MonoBehaviour
             {
                 yield return new WaitForSeconds(0.1f);
             }
+
+            // The next volley comes with the next shooting cycle.
+            yield break;
         }
 
     }
@@ -722,7 +723,7 @@ public class EnemyShooting : MonoBehaviour
     /// <summary>
     /// Only TypeO enemies fire. Each burst aims up-left at 50-80 degrees from world left, never at
     /// the player. The endTime window is 0.2 s and there is a 0.2 s wait after the first bullet, so
-    /// a burst usually holds one bullet, followed by a 10 s rest.
+    /// a burst usually holds one bullet, followed by a 10 s rest. One burst per call.
     /// </summary>
     private IEnumerator ExplosivePattern()
     {
@@ -781,6 +782,9 @@ public class EnemyShooting : MonoBehaviour
             {
                 yield return new WaitForSeconds(0.1f);
             }
+
+            // Shoot starts this every shooting cycle, so each call ends after its burst.
+            yield break;
         }
     }
 

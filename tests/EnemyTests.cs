@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -199,6 +200,46 @@ public class EnemyTests : GameTest
         player.HandlePlayerDeath();
         Assert.True(RunUntil(() => player == null, 70));
         Assert.True(RunUntil(() => shooting.IsShooting, 600));
+    }
+
+    // A caster's volley ends its shooting cycle: it moves again, and after the player dies during a volley it
+    // finds the respawned one and fires at it.
+    [Fact]
+    public void ACasterEndsEachVolleyAndFiresAgainAfterTheRespawn()
+    {
+        EnemyShooting shooting = Shooter(Pattern.Fire);
+        Assert.True(RunUntil(() => GameObject.FindGameObjectWithTag("EnemyBullet") != null, 600));
+        GameManager.instance.playerInstance.GetComponent<PlayerController>().HandlePlayerDeath();
+        Assert.True(RunUntil(() => !shooting.IsShooting, 300));
+        Assert.True(shooting.GetComponent<EnemyMovement>().enabled);
+        Assert.True(RunUntil(() => GameObject.FindGameObjectWithTag("EnemyBullet") == null, 600));
+        Assert.True(RunUntil(() => GameObject.FindGameObjectWithTag("EnemyBullet") != null, 900));
+    }
+
+    // BossRUSH's bomber, alone once the caster is gone, fires one burst a shooting cycle: its bursts, which
+    // fall steeply to the left, come at least four seconds apart.
+    [Fact]
+    public void TheBomberFiresOneBurstEachShootingCycle()
+    {
+        Load("BossRUSH");
+        Assert.True(RunUntil(() => GameObject.Find("Caster(Clone)") != null, 600));
+        UnityEngine.Object.Destroy(GameObject.Find("Caster(Clone)"));
+        List<int> bursts = new List<int>();
+        HashSet<GameObject> seen = new HashSet<GameObject>();
+        for (int frame = 0; frame < 2400; frame++)
+        {
+            Run("frames 1");
+            foreach (GameObject bullet in GameObject.FindGameObjectsWithTag("EnemyBullet").Where(seen.Add))
+            {
+                Vector2 v = bullet.GetComponent<Rigidbody2D>().velocity;
+                if (v.y < -Math.Abs(v.x))
+                {
+                    bursts.Add(frame);
+                }
+            }
+        }
+        Assert.True(bursts.Count >= 6, bursts.Count.ToString());
+        Assert.All(bursts.Zip(bursts.Skip(1), (a, b) => b - a), gap => Assert.True(gap >= 240, string.Join(" ", bursts)));
     }
 
     [Fact]
