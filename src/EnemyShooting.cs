@@ -313,7 +313,7 @@ public class EnemyShooting : MonoBehaviour
 
     /// <summary>
     /// The bullet is created before the pattern is chosen. Patterns that spawn their own bullets
-    /// (Laser, Grid, Spread, Fire, Explosive, Super) leave this first one motionless at the enemy.
+    /// (Laser, Grid, Spread, Fire, Explosive, Super) destroy this first one.
     /// </summary>
     public void Shoot()
     {
@@ -365,6 +365,7 @@ public class EnemyShooting : MonoBehaviour
                     break;
 
                 case BulletPattern.Laser:
+                    Destroy(bullet);
                     StartCoroutine(LaserPattern(direction));
                     break;
 
@@ -373,22 +374,27 @@ public class EnemyShooting : MonoBehaviour
                     break;
 
                 case BulletPattern.Grid:
+                    Destroy(bullet);
                     StartCoroutine(GridPattern());
                     break;
 
                 case BulletPattern.Spread:
+                    Destroy(bullet);
                      StartCoroutine(SpreadPattern(direction));
                     break;
                 case BulletPattern.Fire:
+                    Destroy(bullet);
                     StartCoroutine(FirePattern());
                     break;
                 case BulletPattern.Explosive:
+                    Destroy(bullet);
                     StartCoroutine(ExplosivePattern());
                     break;
                 case BulletPattern.Lock:
                     StartCoroutine(LockPattern(rb));
                     break;
                 case BulletPattern.Super:
+                    Destroy(bullet);
                     StartCoroutine(SuperPattern(direction));
                     break;
 

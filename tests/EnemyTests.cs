@@ -146,14 +146,14 @@ public class EnemyTests : GameTest
     [InlineData(Pattern.Wave, 47, new[] { 4f }, 22.8f)]
     [InlineData(Pattern.Random, 0, new[] { 4f }, float.NaN)]
     [InlineData(Pattern.Spiral, 29, new[] { 4f }, 69.9f)]
-    [InlineData(Pattern.Laser, 0, new[] { 0f, 8f }, 0f)]
+    [InlineData(Pattern.Laser, 1, new[] { 8f }, 0f)]
     [InlineData(Pattern.Homing, 30, new[] { 1.33f }, 0f)]
-    [InlineData(Pattern.Grid, 0, new[] { 0f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f }, 17.9f)]
-    [InlineData(Pattern.Spread, 0, new[] { 0f, 0f, 0f, 0f, 0f, 0f }, float.NaN)]
-    [InlineData(Pattern.Fire, 120, new[] { 0f, 4f, 4f, 4f, 4f, 4f, 4f }, 0f)]
-    [InlineData(Pattern.Explosive, 60, new[] { 0f, 4f }, float.NaN)]
+    [InlineData(Pattern.Grid, 1, new[] { 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f, 1.33f }, 17.9f)]
+    [InlineData(Pattern.Spread, 1, new[] { 0f, 0f, 0f, 0f, 0f }, float.NaN)]
+    [InlineData(Pattern.Fire, 120, new[] { 4f, 4f, 4f, 4f, 4f, 4f }, 0f)]
+    [InlineData(Pattern.Explosive, 60, new[] { 4f }, float.NaN)]
     [InlineData(Pattern.Lock, 0, new[] { 4f }, 23.4f)]
-    [InlineData(Pattern.Super, 0, new[] { 0f, 5.66f, 5.66f, 5.66f, 5.66f, 5.66f }, 45f)]
+    [InlineData(Pattern.Super, 1, new[] { 5.66f, 5.66f, 5.66f, 5.66f, 5.66f }, 45f)]
     public void EachShootingPatternFiresItsBullets(Pattern pattern, int frames, float[] speeds, float angle)
     {
         EnemyShooting shooting = Shooter(pattern);
