@@ -817,10 +817,8 @@ public class EnemyShooting : MonoBehaviour
 
         // 子彈射擊的角度範圍
         float angleRange = 360f;
-        // Angles run from -360 up to +360 degrees in steps of 720 / (spreadBulletCount - 1). With
-        // 5 bullets that is -360, 0, 360 and so on, which are all the same heading, and a count of
-        // 1 divides by zero.
-        float angleStep = (2f * angleRange) / (spreadBulletCount - 1);
+        // The bullets share the full turn evenly, 360 / spreadBulletCount degrees apart.
+        float angleStep = angleRange / spreadBulletCount;
 
         bullets.Clear();
 

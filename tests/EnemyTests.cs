@@ -153,7 +153,7 @@ public class EnemyTests : GameTest
     [InlineData(Pattern.Fire, 120, new[] { 4f, 4f, 4f, 4f, 4f, 4f }, 0f)]
     [InlineData(Pattern.Explosive, 60, new[] { 4f }, float.NaN)]
     [InlineData(Pattern.Lock, 0, new[] { 4f }, 23.4f)]
-    [InlineData(Pattern.Super, 1, new[] { 5.66f, 5.66f, 5.66f, 5.66f, 5.66f }, 45f)]
+    [InlineData(Pattern.Super, 1, new[] { 5.66f, 5.66f, 5.66f, 5.66f, 5.66f }, 9f)]
     public void EachShootingPatternFiresItsBullets(Pattern pattern, int frames, float[] speeds, float angle)
     {
         EnemyShooting shooting = Shooter(pattern);
@@ -167,6 +167,18 @@ public class EnemyTests : GameTest
             Func<Vector2, double> toLine = v => Math.Acos(Math.Min(1, Math.Abs(aim.x * v.x + aim.y * v.y) / (aim.magnitude * v.magnitude))) * 180 / Math.PI;
             Assert.Equal(angle, fired.Where(v => v != Vector2.zero).Min(toLine), 0.5);
         }
+    }
+
+    // The boss's Super volley sends its five bullets five ways, 72 degrees apart.
+    [Fact]
+    public void TheSuperVolleySharesTheFullTurnAmongItsBullets()
+    {
+        Shooter(Pattern.Super).Shoot();
+        Run("frames 1");
+        double[] headings = GameObject.FindGameObjectsWithTag("EnemyBullet").Select(b => b.GetComponent<Rigidbody2D>().velocity)
+            .Select(v => (Math.Atan2(v.y, v.x) * 180 / Math.PI + 360) % 360).OrderBy(a => a).ToArray();
+        Assert.Equal(5, headings.Length);
+        Assert.All(headings.Zip(headings.Skip(1), (a, b) => b - a), gap => Assert.Equal(72, gap, 0.5));
     }
 
     [Theory]
