@@ -1047,13 +1047,13 @@ IEnumerator CheckAndJump()
 {
     while (true)
     {
-        // Polls once per second. A jump starts whenever the player is within nearPlayerThreshold
-        // on X, with no Y-difference requirement, unlike the check in Update.
+        // Polls once per second. A jump starts on the same check as in Update: the player within
+        // nearPlayerThreshold on X and more than jumpDistanceThreshold away on Y.
         if (playerTransform != null && isGrounded && !isJumping && canJump)
         {
             float jumpDirection = playerTransform.position.y > transform.position.y ? 1f : -1f;
 
-            if (Mathf.Abs(playerTransform.position.x - transform.position.x) < nearPlayerThreshold)
+            if (IsPlayerNearAndDifferentY())
             {
                 StartCoroutine(JumpVertically(jumpDirection));
             }

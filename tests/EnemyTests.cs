@@ -104,6 +104,15 @@ public class EnemyTests : GameTest
         Assert.True(walker.position.x > landed + 0.5f);
     }
 
+    // A walker beside the player, at its height, stays on the ground rather than jumping down through it.
+    [Fact]
+    public void AWalkerBesideThePlayerStaysOnTheGround()
+    {
+        Load("Stage1");
+        Transform walker = UnityEngine.Object.Instantiate(Walker(), new Vector3(-3f, -2.5f, 0f), Quaternion.identity).transform;
+        Assert.False(RunUntil(() => walker.position.y < -3.2f, 300), walker.position.ToString());
+    }
+
     // Off the screen, EnemyManager puts an enemy back at an edge at any height; a charger then falls to the
     // ground, where the player's shots reach it.
     [Fact]
@@ -204,10 +213,12 @@ public class EnemyTests : GameTest
         Assert.Equal(bullets, GameObject.FindGameObjectsWithTag("EnemyBullet").Length);
     }
 
+    // The wanderer, which keeps to the right, rather than a walker, which walks into the player and kills the
+    // respawned one before its next shot.
     [Fact]
     public void AnEnemyOnScreenWhenThePlayerDiesShootsAgainAfterTheRespawn()
     {
-        EnemyShooting shooting = Shooter(Pattern.Straight);
+        EnemyShooting shooting = Shooter(Pattern.Spread);
         PlayerController player = GameManager.instance.playerInstance.GetComponent<PlayerController>();
         player.HandlePlayerDeath();
         Assert.True(RunUntil(() => player == null, 70));
