@@ -320,8 +320,6 @@ public static class StageScenes
         movement.groundCheck.localPosition = Vector3.zero;
         Vector3 home = new Vector3(4.5f, -3f, 0f);
         movement.TypeKspawnPosition = home;
-        // FixedUpdate's TypeK branch places it at the TypeI spawn point.
-        movement.TypeIspawnPosition = home;
         // No drift before it settles: it rises from its spawn point only by its floating sway.
         movement.verticalMovementRange = 0f;
         movement.magicCirclePrefab = MagicCircle();

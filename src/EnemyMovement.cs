@@ -172,10 +172,6 @@ public class EnemyMovement : MonoBehaviour
             StartCoroutine(FadeInAndMoveK());
         }
     }
-    if(movementType == MovementType.TypeK)
-    {
-        StartCoroutine(ExecuteTypeKMovement());
-    }
 }
 
 
@@ -1101,13 +1097,13 @@ IEnumerator CheckAndJump()
         return; // 他の動きを防ぐために、ここで処理を終了
     }
 
-    // TypeK shares the TypeI running flag and spawn position here, so this branch also runs only
-    // once.
-    if (movementType == MovementType.TypeK && !isTypeIMovementRunning)
+    // Start sets the TypeK running flag when it begins the fade-in and run, so this branch starts
+    // no second one.
+    if (movementType == MovementType.TypeK && !isTypeKMovementRunning)
     {
-        transform.position = TypeIspawnPosition;  // スポーン位置に設定
+        transform.position = TypeKspawnPosition;  // スポーン位置に設定
         StartCoroutine(ExecuteTypeKMovement());
-        isTypeIMovementRunning = true;  // 実行中にマーク
+        isTypeKMovementRunning = true;  // 実行中にマーク
         return;
     }
 

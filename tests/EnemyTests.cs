@@ -125,6 +125,22 @@ public class EnemyTests : GameTest
         Assert.True(RunUntil(() => Math.Abs(charger.position.y + 3f) < 0.05f, 120), charger.position.ToString());
     }
 
+    // The boss stays at its home through its fade-in and drift, and once settled sways 0.2 to 0.8 above it.
+    [Fact]
+    public void TheBossSettlesAtItsHomeAndSwaysJustAboveIt()
+    {
+        GameObject prefab = Prefab(e => e.GetComponent<EnemyMovement>().movementType == Movement.TypeK);
+        Transform boss = UnityEngine.Object.Instantiate(prefab, new Vector3(-7f, 1f, 0f), Quaternion.identity).transform;
+        Run("frames 2");
+        Assert.Equal(0f, Vector2.Distance(boss.position, new Vector2(4.5f, -3f)), 3);
+        Run("frames 600");
+        for (int i = 0; i < 240; i++)
+        {
+            Run("frames 1");
+            Assert.InRange(boss.position.y, -2.81f, -2.19f);
+        }
+    }
+
     // From (-7, 1), up and to the left of the player at (-5, -3), each kind as the stages bring it on comes
     // to (x, y) within the frames: walkers, chargers and creepers fall as they go, and a charger charges along
     // the ground into the player; those that place themselves start from their own spawn points.
