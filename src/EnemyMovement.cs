@@ -156,10 +156,6 @@ public class EnemyMovement : MonoBehaviour
             StartCoroutine(FadeInAndMove());
         }
     }
-    if(movementType == MovementType.TypeI)
-    {
-        StartCoroutine(ExecuteTypeIMovement());
-    }
 
     if (movementType == MovementType.TypeK)
     {

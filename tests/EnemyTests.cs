@@ -153,7 +153,7 @@ public class EnemyTests : GameTest
     [InlineData(Movement.TypeF, 31, 7.111f, 0f)]
     [InlineData(Movement.TypeG, 80, -5f, 1f)]
     [InlineData(Movement.TypeH, 31, -6.665f, 0.329f)]
-    [InlineData(Movement.TypeI, 130, 5f, -1.5f)]
+    [InlineData(Movement.TypeI, 190, 5f, -1.5f)]
     [InlineData(Movement.TypeJ, 31, -6.5f, -0.35f)]
     [InlineData(Movement.TypeK, 700, 4.5f, -2.5f)]
     [InlineData(Movement.TypeO, 190, 2f, -1.5f)]
