@@ -388,6 +388,11 @@ if (enemyShooting == null || !enemyShooting.IsShooting)
             animator.runtimeAnimatorController = typeCAnimatorController;
 
             Vector2 originalPosition = transform.position;
+            // The loops below keep the enemy within 0.1-0.9 of the view across, so the way back
+            // ends there at most.
+            Vector3 originalScreenPosition = Camera.main.WorldToViewportPoint(originalPosition);
+            originalScreenPosition.x = Mathf.Clamp(originalScreenPosition.x, 0.1f, 0.9f);
+            originalPosition = Camera.main.ViewportToWorldPoint(originalScreenPosition);
             // The target keeps the enemy's own Y, so the charge is horizontal only.
             Vector2 playerPosition = new Vector2(playerTransform.position.x, transform.position.y);
             Vector2 direction = (playerPosition - originalPosition).normalized;
@@ -395,7 +400,9 @@ if (enemyShooting == null || !enemyShooting.IsShooting)
             // プレイヤーまで近づく動き（速度を加速）
             rb.velocity = new Vector2(Mathf.Sign(direction.x) * speed * 15f, rb.velocity.y);
 
-            while (Vector2.Distance(transform.position, playerPosition) > 0.1f)
+            // A frame may carry it past the target, and it may fall meanwhile, so the charge ends
+            // once it is within 0.1 of the target's X or beyond it.
+            while ((playerPosition.x - transform.position.x) * direction.x > 0.1f)
             {
                 yield return null;
 
@@ -408,15 +415,16 @@ if (enemyShooting == null || !enemyShooting.IsShooting)
                 // 速度が0に近い場合はアニメーションを元に戻す
                 if (Mathf.Abs(rb.velocity.x) <= 0.5f)
                 {
-                    // Falls back to the normal controller once horizontal speed drops to 0.5 or
-                    // below, for example after hitting something.
+                    // Once horizontal speed drops to 0.5 or below, for example after a hit or a
+                    // stop to shoot, the charge is over: the normal controller, then the return.
                     animator.runtimeAnimatorController = defaultAnimatorController;
+                    break;
                 }
             }
 
             // 帰還
             rb.velocity = new Vector2(Mathf.Sign(-direction.x) * speed * 15f, rb.velocity.y);
-            while (Vector2.Distance(transform.position, originalPosition) > 0.1f)
+            while ((transform.position.x - originalPosition.x) * direction.x > 0.1f)
             {
                 yield return null;
 
@@ -430,6 +438,7 @@ if (enemyShooting == null || !enemyShooting.IsShooting)
                 if (Mathf.Abs(rb.velocity.x) <= 0.5f)
                 {
                     animator.runtimeAnimatorController = defaultAnimatorController;
+                    break;
                 }
             }
 
@@ -438,6 +447,8 @@ if (enemyShooting == null || !enemyShooting.IsShooting)
             animator.runtimeAnimatorController = defaultAnimatorController;
 
             isTypeCCoroutineRunning = false; // コルーチンの実行終了を記録
+            // The run ends with its flag, and FixedUpdate starts the next cycle.
+            yield break;
         }
     }
 }

@@ -141,6 +141,49 @@ public class EnemyTests : GameTest
         }
     }
 
+    // A charger put back at the screen's edge charges from there, comes back within the screen and charges
+    // again; its stop to shoot ends a charge early, and it comes back from there.
+    [Fact]
+    public void AChargerAtTheEdgeComesBackWithinTheScreenAndChargesAgain()
+    {
+        GameObject prefab = Prefab(e => e.GetComponent<EnemyMovement>().movementType == Movement.TypeC);
+        Rigidbody2D charger = UnityEngine.Object.Instantiate(prefab, new Vector3(0f, 8f, 0f), Quaternion.identity).GetComponent<Rigidbody2D>();
+        Assert.True(RunUntil(() => Math.Abs(charger.velocity.x) > 7f, 300));
+        float way = Math.Sign(charger.velocity.x);
+        Run("frames 60");
+        Assert.True(RunUntil(() => charger.velocity.x * way > 7f, 600), charger.position.ToString());
+    }
+
+    // One charge at a time: a charger (here one that does not stop to shoot, under the player on the
+    // platform) comes back to within a step of where each charge began, at Stage1's speed as at the default
+    // one, whose steps of 1.25 pass the target.
+    [Theory]
+    [InlineData(0.5f)]
+    [InlineData(5f)]
+    public void AChargerComesBackToWhereEachChargeBegan(float speed)
+    {
+        GameObject prefab = Prefab(e => e.GetComponent<EnemyMovement>().movementType == Movement.TypeC);
+        prefab.GetComponent<EnemyMovement>().speed = speed;
+        UnityEngine.Object.DestroyImmediate(prefab.GetComponent<EnemyShooting>());
+        Run("press RightArrow 40", "press UpArrow", "frames 100");
+        Rigidbody2D charger = UnityEngine.Object.Instantiate(prefab, new Vector3(6f, -2.5f, 0f), Quaternion.identity).GetComponent<Rigidbody2D>();
+        float start = 0f, last = 0f;
+        int returns = 0;
+        for (int frame = 0; frame < 600; frame++)
+        {
+            Run("frames 1");
+            float v = charger.velocity.x;
+            start = v < -7f && last > -7f ? charger.position.x : start;
+            if (last > 7f && v < 0.5f)
+            {
+                Assert.Equal(start, charger.position.x, speed / 4f + 0.1f);
+                returns++;
+            }
+            last = v;
+        }
+        Assert.True(returns >= 2);
+    }
+
     // From (-7, 1), up and to the left of the player at (-5, -3), each kind as the stages bring it on comes
     // to (x, y) within the frames: walkers, chargers and creepers fall as they go, and a charger charges along
     // the ground into the player; those that place themselves start from their own spawn points.
