@@ -408,10 +408,13 @@ public class EnemyManager : MonoBehaviour
             yield return null;
         }
 
-        // Only the outgoing source stops, and nextAudioSource keeps playing. PlayWaveBGM later
-        // uses currentAudioSource, so the roles are not swapped here.
+        // The outgoing source stops, and the two swap roles: the playing one is current, and the
+        // next wave change fades it out while the stopped one brings in the new clip.
         currentAudioSource.Stop();  // フェードアウト後、現在のBGMを停止
         nextAudioSource.volume = targetVolume;  // 最終ボリュームに設定
+        AudioSource fadedOut = currentAudioSource;
+        currentAudioSource = nextAudioSource;
+        nextAudioSource = fadedOut;
     }
 
     // 開始画像を表示し、その後一定時間経過したら敵を出現させるメソッド
