@@ -218,10 +218,9 @@ public class EnemyShooting : MonoBehaviour
             rotateSprite.rotationSpeed = rotationSpeed;
 
             PlayWarningSound();
-            // Lifetime is warningDuration plus only one fadeDuration, while ApplyEffects runs
-            // fade-in, hold and fade-out (0.5 + 1 + 0.5 = 2 s with defaults). The object is
-            // destroyed after 1.5 s, and the null checks in ApplyEffects end the effect then.
-            Destroy(warningObject, warningDuration + fadeDuration);
+            // Lifetime covers what ApplyEffects runs: fade-in, hold and fade-out (0.5 + 1 + 0.5 =
+            // 2 s with defaults).
+            Destroy(warningObject, warningDuration + 2f * fadeDuration);
         }
     }
 
@@ -626,9 +625,11 @@ public class EnemyShooting : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
 
-        // There is no null check after the delay, so a bullet destroyed during the wait throws
-        // here.
-        rb.velocity = Vector2.down * fallSpeed;
+        // A bullet destroyed during the wait is left alone.
+        if (rb != null)
+        {
+            rb.velocity = Vector2.down * fallSpeed;
+        }
     }
 
     public void PlayFireSound()
