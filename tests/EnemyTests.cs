@@ -272,8 +272,8 @@ public class EnemyTests : GameTest
         Assert.Equal(bullets, GameObject.FindGameObjectsWithTag("EnemyBullet").Length);
     }
 
-    // The wanderer, which keeps to the right, rather than a walker, which walks into the player and kills the
-    // respawned one before its next shot.
+    // With the wanderer, which keeps to the right: a walker walks into the respawned player and kills him
+    // before its next shot.
     [Fact]
     public void AnEnemyOnScreenWhenThePlayerDiesShootsAgainAfterTheRespawn()
     {
