@@ -27,12 +27,13 @@ public class EffectorDirectionController : MonoBehaviour
         switch (passDirection)
         {
             case PassDirection.Up:
-                // The effector's surface arc faces away from the pass direction, so an offset of
-                // 180 lets bodies pass through going up.
-                effector.rotationalOffset = 180f; // Pass upward (standard)
+                // The effector's solid arc is centred on up turned by the offset: bodies moving
+                // that way pass through and bodies moving against it land, so an offset of 0 lets
+                // them pass going up.
+                effector.rotationalOffset = 0f; // Pass upward (standard)
                 break;
             case PassDirection.Down:
-                effector.rotationalOffset = 0f; // Pass downward
+                effector.rotationalOffset = 180f; // Pass downward
                 break;
             case PassDirection.Left:
                 effector.rotationalOffset = 90f; // Pass to the left

@@ -125,13 +125,14 @@ namespace UnityEngine
 
     public class PlatformEffector2D : Behaviour
     {
-        // One-way setting, read as EffectorDirectionController maps it: the pass direction is down at 0, left at
-        // 90, up at 180, right at 270. A falling body lands on the collider unless it passes down.
+        // One-way setting as Unity documents it: the solid surface arc (180 degrees by default) is centred on the
+        // collider's up turned anticlockwise by rotationalOffset degrees, so bodies pass up at 0, left at 90, down
+        // at 180 and right at 270. A falling body lands on the top unless up lies outside the arc or on its edge.
         public float rotationalOffset;
 
         internal bool PassesDown()
         {
-            return enabled && Mathf.Cos(rotationalOffset * Mathf.Deg2Rad) > 0.5f;
+            return enabled && Mathf.Cos(rotationalOffset * Mathf.Deg2Rad) < 0.001f;
         }
     }
 

@@ -172,7 +172,23 @@ public class StageItemsTests : GameTest
         Assert.Equal(2.5f, low, 0.02f);
         Assert.Equal(3.5f, high, 0.02f);
         Assert.Equal(turned + 100f, rune.eulerAngles.z, 0.5f);
-        Assert.Equal(180f, GameObject.Find("Platform").GetComponent<PlatformEffector2D>().rotationalOffset);
+        Assert.Equal(0f, GameObject.Find("Platform").GetComponent<PlatformEffector2D>().rotationalOffset);
+    }
+
+    [Theory]
+    [InlineData(EffectorDirectionController.PassDirection.Up, -1f)]
+    [InlineData(EffectorDirectionController.PassDirection.Down, -3f)]
+    public void APlayerFallingOnThePlatformLandsUnlessItPassesDownward(EffectorDirectionController.PassDirection pass, float y)
+    {
+        Load("Stage1");
+        GameObject platform = GameObject.Find("Platform");
+        platform.SetActive(false);
+        platform.GetComponent<EffectorDirectionController>().passDirection = pass;
+        UnityEngine.Object.Instantiate(platform).SetActive(true);
+        Transform player = GameManager.instance.playerInstance.transform;
+        player.position = new Vector3(-1.5f, 1f, 0f);
+        Run("frames 120");
+        Assert.Equal(y, player.position.y, 3);
     }
 
     [Fact]
