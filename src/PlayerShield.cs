@@ -252,11 +252,9 @@ public class PlayerShield : MonoBehaviour
             Collider2D bulletCollider = bullet.GetComponent<Collider2D>();
             if (bulletCollider != null)
             {
+                // The shield keeps meeting bullets: an ignored pair sends no trigger message, and
+                // OnTriggerEnter2D destroys the bullets that reach the shield.
                 Physics2D.IgnoreCollision(playerCollider, bulletCollider, ignore);
-                if (shieldCollider != null)
-                {
-                    Physics2D.IgnoreCollision(shieldCollider, bulletCollider, ignore);
-                }
             }
         }
     }
@@ -274,7 +272,6 @@ public class PlayerShield : MonoBehaviour
             if (bulletCollider != null && shieldCollider != null)
             {
                 Physics2D.IgnoreCollision(playerCollider, bulletCollider, true);
-                Physics2D.IgnoreCollision(shieldCollider, bulletCollider, true);
             }
         }
 

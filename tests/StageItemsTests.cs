@@ -55,13 +55,17 @@ public class StageItemsTests : GameTest
         Assert.InRange(gauge.value, 1.9f, 2f);
 
         GameObject bulletPrefab = UnityEngine.Object.FindObjectOfType<EnemyManager>().enemyWaves[0].enemyPrefab.GetComponent<EnemyShooting>().enemyBulletPrefab;
-        // Fired on the shield: one flying in from afar is ignored by the shield before it arrives (a game bug).
+        // Fired on the shield, or flying in from afar: the shield destroys each as it reaches it.
         GameObject bullet = UnityEngine.Object.Instantiate(bulletPrefab, player.transform.position, Quaternion.identity);
+        GameObject far = UnityEngine.Object.Instantiate(bulletPrefab, player.transform.position + Vector3.right * 3f, Quaternion.identity);
+        far.GetComponent<Rigidbody2D>().velocity = Vector2.left * 6f;
         Run("frames 2");
         Assert.True(bullet == null);
         Assert.Equal(3, player.GetComponent<PlayerController>().playerLife);
 
         Run("frames 60");
+        Assert.True(far == null);
+        Assert.Equal(3, player.GetComponent<PlayerController>().playerLife);
         Assert.InRange(gauge.value, 0.9f, 1.1f);
         Run("frames 65");
         Assert.False(shield.isShieldActive);
