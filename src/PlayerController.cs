@@ -46,6 +46,8 @@ public class PlayerController : MonoBehaviour
 
     private KnockbackHandler knockbackHandler;
 
+    private bool isInvincible; // Set while FlashAndInvincible runs; hits are ignored meanwhile
+
     void Start()
     {
         rb = GetComponent<Rigidbody2D>();
@@ -91,7 +93,7 @@ public class PlayerController : MonoBehaviour
 
     void OnCollisionEnter2D(Collision2D collision)
     {
-        if (collision.gameObject.CompareTag("Enemy") || collision.gameObject.CompareTag("EnemyBullet"))
+        if (!isInvincible && (collision.gameObject.CompareTag("Enemy") || collision.gameObject.CompareTag("EnemyBullet")))
         {
             // Direction points from the other object to the player, so the player is pushed away
             // and the enemy gets the negated vector.
@@ -118,12 +120,6 @@ public class PlayerController : MonoBehaviour
             // ダメージ処理とフラッシュ開始
             StartCoroutine(TakeDamage(true)); // コリジョンサウンドを再生
             StartCoroutine(FlashRed());
-
-            // コリジョンサウンド再生
-            if (soundEffectPlayer != null)
-            {
-                soundEffectPlayer.PlayCollisionSound();
-            }
         }
     }
 
@@ -313,8 +309,9 @@ public class PlayerController : MonoBehaviour
     // プレイヤーの被ダメージ処理（ライフを減らす）
     public IEnumerator TakeDamage(bool playCollisionSound = true)
     {
-        // Once lives reach zero further hits are ignored, so death handling runs only once.
-        if (playerLife <= 0) yield break;
+        // Hits are ignored while invincible and once lives reach zero, so death handling runs only
+        // once.
+        if (playerLife <= 0 || isInvincible) yield break;
 
         playerLife--; // ライフを減らす
 
@@ -346,17 +343,13 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Disabling the collider gives about 0.6 seconds of invulnerability (3 cycles of 0.1 red and
-    /// 0.1 normal).
+    /// Ignoring hits gives about 0.6 seconds of invulnerability (3 cycles of 0.1 red and 0.1
+    /// normal); the collider stays on, so the player keeps standing on the ground.
     /// </summary>
     private IEnumerator FlashAndInvincible()
     {
         // 無敵処理
-        Collider2D playerCollider = GetComponent<Collider2D>();
-        if (playerCollider != null)
-        {
-            playerCollider.enabled = false; // Colliderを無効化
-        }
+        isInvincible = true;
 
         // 点滅処理
         for (int i = 0; i < 3; i++)
@@ -368,10 +361,7 @@ public class PlayerController : MonoBehaviour
         }
 
         // 無敵終了
-        if (playerCollider != null)
-        {
-            playerCollider.enabled = true;
-        }
+        isInvincible = false;
     }
 
     public void HandlePlayerDeath()

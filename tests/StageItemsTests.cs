@@ -182,7 +182,7 @@ public class StageItemsTests : GameTest
     [Theory]
     [InlineData(EffectorDirectionController.PassDirection.Up, -1f)]
     [InlineData(EffectorDirectionController.PassDirection.Down, -3f)]
-    public void APlayerFallingOnThePlatformLandsUnlessItPassesDownward(EffectorDirectionController.PassDirection pass, float y)
+    public void APlayerFallingOnThePlatformLandsUnlessItPassesDownwardAndAHitLeavesItThere(EffectorDirectionController.PassDirection pass, float y)
     {
         Load("Stage1");
         GameObject platform = GameObject.Find("Platform");
@@ -192,6 +192,11 @@ public class StageItemsTests : GameTest
         Transform player = GameManager.instance.playerInstance.transform;
         player.position = new Vector3(-1.5f, 1f, 0f);
         Run("frames 120");
+        Assert.Equal(y, player.position.y, 3);
+        GameObject walker = UnityEngine.Object.FindObjectOfType<EnemyManager>().enemyWaves[0].enemyPrefab;
+        UnityEngine.Object.Instantiate(walker.GetComponent<EnemyShooting>().enemyBulletPrefab, player.position, Quaternion.identity);
+        Run("frames 60");
+        Assert.Equal(2, player.GetComponent<PlayerController>().playerLife);
         Assert.Equal(y, player.position.y, 3);
     }
 

@@ -283,13 +283,14 @@ public class StageTests : GameTest
         return GameObject.Find("LifePanel").transform.Cast<Transform>().Count(icon => icon.gameObject.activeSelf);
     }
 
-    // An enemy of the stage appears against the player for a frame.
+    // An enemy of the stage appears against the player for a frame; then the 0.6 s of invincibility a hit
+    // gives runs out.
     static void Touch(GameObject enemyPrefab, PlayerController player)
     {
         GameObject enemy = UnityEngine.Object.Instantiate(enemyPrefab, player.transform.position + new Vector3(0.5f, 0f, 0f), Quaternion.identity);
         enemy.GetComponent<EnemyMovement>().playerTransform = player.transform;
         Run("frames 1");
         UnityEngine.Object.Destroy(enemy);
-        Run("frames 40");
+        Run("frames 45");
     }
 }
