@@ -38,8 +38,12 @@ public class InfiniteGroundScroll : MonoBehaviour
             return;
         }
 
-        // If the block settings were null, groundBlocks is never created and this loop has no
-        // array to iterate.
+        // Without block settings no blocks were laid, so there is nothing to scroll.
+        if (groundBlocks == null)
+        {
+            return;
+        }
+
         foreach (GameObject block in groundBlocks)
         {
             block.transform.Translate(scrollSpeed * Time.deltaTime, 0, 0);

@@ -134,6 +134,18 @@ public class StageItemsTests : GameTest
     }
 
     [Fact]
+    public void AGroundScrollWithoutBlockSettingsLaysNoBlocksAndTheGameGoesOn()
+    {
+        Load("BossRUSH");
+        UnityEngine.Object.FindObjectOfType<EnemyManager>().enemyWaves[0].blockSettingsList.Clear();
+        GameObject scroll = new GameObject("GroundScroll");
+        scroll.AddComponent<InfiniteGroundScroll>();
+        string log = Logged(() => Run("frames 10"));
+        Assert.DoesNotContain("Exception", log);
+        Assert.Empty(scroll.transform.Cast<Transform>());
+    }
+
+    [Fact]
     public void FloatingBlocksFadeInOneByOneStayThenFadeOutAndComeBack()
     {
         Load("Stage1");
