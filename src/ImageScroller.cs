@@ -75,23 +75,14 @@ public class ImageScroller : MonoBehaviour
                 }
             }
             activeImages.Clear(); // リストをクリア
-            foreach (GameObject prefab in imagePrefabs)
-            {
-                // Deactivating the prefab assets means any later Instantiate starts inactive until
-                // they are reactivated.
-                prefab.SetActive(false); // プレハブを非アクティブにする
-            }
-            // SpawnImages keeps running after this because disabling the script does not stop its
-            // coroutines.
+            // The shared prefab assets are left as they are: SpawnImages keeps running after this,
+            // because disabling the script does not stop its coroutines, and makes no images while
+            // the wave is off.
             enabled = false; // スクリプトを無効にする
         }
         else
         {
             enabled = true; // スクリプトを有効にする
-            foreach (GameObject prefab in imagePrefabs)
-            {
-                prefab.SetActive(true); // プレハブをアクティブにする
-            }
         }
     }
 

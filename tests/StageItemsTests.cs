@@ -146,6 +146,18 @@ public class StageItemsTests : GameTest
     }
 
     [Fact]
+    public void AWaveWithoutCloudsLeavesTheCloudPrefabsActive()
+    {
+        Load("Stage1");
+        ImageScroller clouds = UnityEngine.Object.FindObjectOfType<ImageScroller>();
+        clouds.waves[1].isDisplayEnabled = false;
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<Enemy>().Length == 4, 700));
+        KillAll();
+        Assert.True(RunUntil(() => !clouds.enabled, 300));
+        Assert.All(clouds.imagePrefabs, prefab => Assert.True(prefab.activeSelf));
+    }
+
+    [Fact]
     public void FloatingBlocksFadeInOneByOneStayThenFadeOutAndComeBack()
     {
         Load("Stage1");
