@@ -7,6 +7,7 @@ public class ItemSpawner : MonoBehaviour
     public Vector2 itemSize = new Vector2(1f, 1f); // アイテムのサイズ
     public float scrollSpeed = 2f; // アイテムとプレハブのスクロール速度
     private bool spawning = true; // スポーン中かどうかのフラグ
+    private Coroutine spawnCoroutine; // The running SpawnItems loop, stopped before another starts
 
     public Wave[] waves; // ウェーブごとの設定
 
@@ -43,7 +44,7 @@ public class ItemSpawner : MonoBehaviour
         }
 
         currentItemSprite = waves[currentWave].itemSprite;
-        StartCoroutine(SpawnItems());
+        spawnCoroutine = StartCoroutine(SpawnItems());
     }
 
     void Update()
@@ -165,8 +166,13 @@ public class ItemSpawner : MonoBehaviour
     public void StartSpawning()
     {
         spawning = true;
-        // A second call while spawning already runs starts a second loop alongside the first.
-        StartCoroutine(SpawnItems());
+        // A loop still waiting out its interval, after a stop or while spawning runs, is stopped,
+        // so only one loop spawns.
+        if (spawnCoroutine != null)
+        {
+            StopCoroutine(spawnCoroutine);
+        }
+        spawnCoroutine = StartCoroutine(SpawnItems());
     }
     // アイテムおよびプレハブをすべて破棄するメソッドを追加
     public void ClearItems()
