@@ -67,7 +67,11 @@ public class LifeManager : MonoBehaviour
         for (int i = 0; i < lifeIcons.Count; i++)
         {
             // Extra icons are hidden rather than destroyed, so they can be reused when lives grow
-            // again.
+            // again; a reused one plays the life increase sound as a new one does.
+            if (i < lives && !lifeIcons[i].activeSelf && soundEffectPlayer != null)
+            {
+                soundEffectPlayer.PlayLifeIncreaseSound();
+            }
             lifeIcons[i].SetActive(i < lives);
         }
     }
