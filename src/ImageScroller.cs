@@ -50,6 +50,12 @@ public class ImageScroller : MonoBehaviour
     void OnDestroy()
     {
         EnemyManager.OnWaveChanged -= SetCurrentWave; // ウェーブ変更イベントの解除
+        // Prefab assets that a wave turned off are turned back on, so the change does not outlive
+        // the scene.
+        foreach (GameObject prefab in imagePrefabs)
+        {
+            prefab.SetActive(true);
+        }
     }
 
     // 現在のウェーブを設定するメソッド
@@ -75,14 +81,23 @@ public class ImageScroller : MonoBehaviour
                 }
             }
             activeImages.Clear(); // リストをクリア
-            // The shared prefab assets are left as they are: SpawnImages keeps running after this,
-            // because disabling the script does not stop its coroutines, and makes no images while
-            // the wave is off.
+            foreach (GameObject prefab in imagePrefabs)
+            {
+                // Deactivating the prefab assets means any later Instantiate starts inactive until
+                // they are reactivated, here or when the scroller is destroyed.
+                prefab.SetActive(false); // プレハブを非アクティブにする
+            }
+            // SpawnImages keeps running after this because disabling the script does not stop its
+            // coroutines.
             enabled = false; // スクリプトを無効にする
         }
         else
         {
             enabled = true; // スクリプトを有効にする
+            foreach (GameObject prefab in imagePrefabs)
+            {
+                prefab.SetActive(true); // プレハブをアクティブにする
+            }
         }
     }
 

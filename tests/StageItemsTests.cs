@@ -146,7 +146,7 @@ public class StageItemsTests : GameTest
     }
 
     [Fact]
-    public void AWaveWithoutCloudsLeavesTheCloudPrefabsActive()
+    public void AWaveWithoutCloudsLeavesTheCloudPrefabsActiveOnceTheSceneEnds()
     {
         Load("Stage1");
         ImageScroller clouds = UnityEngine.Object.FindObjectOfType<ImageScroller>();
@@ -154,7 +154,9 @@ public class StageItemsTests : GameTest
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<Enemy>().Length == 4, 700));
         KillAll();
         Assert.True(RunUntil(() => !clouds.enabled, 300));
-        Assert.All(clouds.imagePrefabs, prefab => Assert.True(prefab.activeSelf));
+        GameObject[] prefabs = clouds.imagePrefabs;
+        Run("scene Title");
+        Assert.All(prefabs, prefab => Assert.True(prefab.activeSelf));
     }
 
     [Fact]
