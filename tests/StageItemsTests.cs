@@ -55,13 +55,17 @@ public class StageItemsTests : GameTest
         Assert.InRange(gauge.value, 1.9f, 2f);
 
         GameObject bulletPrefab = UnityEngine.Object.FindObjectOfType<EnemyManager>().enemyWaves[0].enemyPrefab.GetComponent<EnemyShooting>().enemyBulletPrefab;
-        // Fired on the shield: one flying in from afar is ignored by the shield before it arrives (a game bug).
+        // Fired on the shield, or flying in from afar: the shield destroys each as it reaches it.
         GameObject bullet = UnityEngine.Object.Instantiate(bulletPrefab, player.transform.position, Quaternion.identity);
+        GameObject far = UnityEngine.Object.Instantiate(bulletPrefab, player.transform.position + Vector3.right * 3f, Quaternion.identity);
+        far.GetComponent<Rigidbody2D>().velocity = Vector2.left * 6f;
         Run("frames 2");
         Assert.True(bullet == null);
         Assert.Equal(3, player.GetComponent<PlayerController>().playerLife);
 
         Run("frames 60");
+        Assert.True(far == null);
+        Assert.Equal(3, player.GetComponent<PlayerController>().playerLife);
         Assert.InRange(gauge.value, 0.9f, 1.1f);
         Run("frames 65");
         Assert.False(shield.isShieldActive);
@@ -130,6 +134,32 @@ public class StageItemsTests : GameTest
     }
 
     [Fact]
+    public void AGroundScrollWithoutBlockSettingsLaysNoBlocksAndTheGameGoesOn()
+    {
+        Load("BossRUSH");
+        UnityEngine.Object.FindObjectOfType<EnemyManager>().enemyWaves[0].blockSettingsList.Clear();
+        GameObject scroll = new GameObject("GroundScroll");
+        scroll.AddComponent<InfiniteGroundScroll>();
+        string log = Logged(() => Run("frames 10"));
+        Assert.DoesNotContain("Exception", log);
+        Assert.Empty(scroll.transform.Cast<Transform>());
+    }
+
+    [Fact]
+    public void AWaveWithoutCloudsLeavesTheCloudPrefabsActiveOnceTheSceneEnds()
+    {
+        Load("Stage1");
+        ImageScroller clouds = UnityEngine.Object.FindObjectOfType<ImageScroller>();
+        clouds.waves[1].isDisplayEnabled = false;
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<Enemy>().Length == 4, 700));
+        KillAll();
+        Assert.True(RunUntil(() => !clouds.enabled, 300));
+        GameObject[] prefabs = clouds.imagePrefabs;
+        Run("scene Title");
+        Assert.All(prefabs, prefab => Assert.True(prefab.activeSelf));
+    }
+
+    [Fact]
     public void FloatingBlocksFadeInOneByOneStayThenFadeOutAndComeBack()
     {
         Load("Stage1");
@@ -172,7 +202,28 @@ public class StageItemsTests : GameTest
         Assert.Equal(2.5f, low, 0.02f);
         Assert.Equal(3.5f, high, 0.02f);
         Assert.Equal(turned + 100f, rune.eulerAngles.z, 0.5f);
-        Assert.Equal(180f, GameObject.Find("Platform").GetComponent<PlatformEffector2D>().rotationalOffset);
+        Assert.Equal(0f, GameObject.Find("Platform").GetComponent<PlatformEffector2D>().rotationalOffset);
+    }
+
+    [Theory]
+    [InlineData(EffectorDirectionController.PassDirection.Up, -1f)]
+    [InlineData(EffectorDirectionController.PassDirection.Down, -3f)]
+    public void APlayerFallingOnThePlatformLandsUnlessItPassesDownwardAndAHitLeavesItThere(EffectorDirectionController.PassDirection pass, float y)
+    {
+        Load("Stage1");
+        GameObject platform = GameObject.Find("Platform");
+        platform.SetActive(false);
+        platform.GetComponent<EffectorDirectionController>().passDirection = pass;
+        UnityEngine.Object.Instantiate(platform).SetActive(true);
+        Transform player = GameManager.instance.playerInstance.transform;
+        player.position = new Vector3(-1.5f, 1f, 0f);
+        Run("frames 120");
+        Assert.Equal(y, player.position.y, 3);
+        GameObject walker = UnityEngine.Object.FindObjectOfType<EnemyManager>().enemyWaves[0].enemyPrefab;
+        UnityEngine.Object.Instantiate(walker.GetComponent<EnemyShooting>().enemyBulletPrefab, player.position, Quaternion.identity);
+        Run("frames 60");
+        Assert.Equal(2, player.GetComponent<PlayerController>().playerLife);
+        Assert.Equal(y, player.position.y, 3);
     }
 
     [Fact]
