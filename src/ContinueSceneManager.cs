@@ -167,7 +167,9 @@ public class ContinueSceneManager : MonoBehaviour
         }
 
         // Xキーで決定操作を追加
-        if (Input.GetButtonDown("Fire1") || Input.GetKeyDown(KeyCode.X))
+        // Fire1 also fires on the left mouse button, whose clicks the EventSystem already delivers
+        // to the button under the pointer, so only its key submits the selection.
+        if ((Input.GetButtonDown("Fire1") && !Input.GetMouseButtonDown(0)) || Input.GetKeyDown(KeyCode.X))
         {
             GameObject currentSelected = EventSystem.current.currentSelectedGameObject;
             if (currentSelected != null)

@@ -60,7 +60,9 @@ public class ScoretitleManager : MonoBehaviour
         CheckMouseClick();
 
         // エンターキーまたはゲームパッドXボタンの操作の場合
-        if (Input.GetButtonDown("Fire1") || Input.GetKeyDown(KeyCode.X))
+        // Fire1 also fires on the left mouse button, whose clicks the EventSystem already delivers
+        // to the button under the pointer, so only its key submits the selection.
+        if ((Input.GetButtonDown("Fire1") && !Input.GetMouseButtonDown(0)) || Input.GetKeyDown(KeyCode.X))
         {
             GameObject currentObject = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
             if (currentObject != null)

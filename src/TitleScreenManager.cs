@@ -226,8 +226,10 @@ public class TitleScreenManager : MonoBehaviour
            // EventSystemがnullでない場合
         if (EventSystem.current != null)
         {
-            // Fire1 submits only while the active scene is Title; X works in any scene.
-            if (Input.GetButtonDown("Fire1"))
+            // Fire1 submits only while the active scene is Title; X works in any scene. A left
+            // click also fires Fire1 but is left to the EventSystem, which clicks the button under
+            // the pointer.
+            if (Input.GetButtonDown("Fire1") && !Input.GetMouseButtonDown(0))
             {
                 Debug.Log("Fire1ボタンが押されました");
                 HandleButtonSelection();

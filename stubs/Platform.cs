@@ -121,9 +121,10 @@ namespace UnityEngine
             return held.Contains(key) && !heldBefore.Contains(key);
         }
 
+        // As in the default input settings, Fire1's alternative button is the left mouse button.
         public static bool GetButtonDown(string buttonName)
         {
-            return buttonsDown.Contains(buttonName);
+            return buttonsDown.Contains(buttonName) || (buttonName == "Fire1" && GetMouseButtonDown(0));
         }
 
         public static float GetAxis(string axisName)

@@ -76,6 +76,21 @@ public class ContinueTests : GameTest
         Assert.Equal("STAGE 1", Selected());
     }
 
+    // A left click also fires Fire1; a click on empty space leaves the screen as it was, with or without a
+    // stage selected, while Fire1 from its key still chooses the selected stage.
+    [Fact]
+    public void AClickOnEmptySpaceChoosesNothingAndFire1ChoosesTheSelectedStage()
+    {
+        BookmarkManager.SaveBookmarks(new List<int> { 3, 5 });
+        Load("ContinueScene");
+        Run("click", "frames 70", "press UpArrow", "click", "frames 70");
+        Assert.Equal("ContinueScene", SceneManager.GetActiveScene().name);
+        Assert.Equal("TitleButton", EventSystem.current.currentSelectedGameObject.name);
+        Run("press UpArrow", "button Fire1", "frames 70");
+        Assert.Equal(5, PlayerPrefs.GetInt("SelectedBookmark"));
+        Assert.Equal("story", SceneManager.GetActiveScene().name);
+    }
+
     private static string Selected()
     {
         return EventSystem.current.currentSelectedGameObject.GetComponentInChildren<Text>().text;

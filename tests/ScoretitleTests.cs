@@ -60,6 +60,17 @@ public class ScoretitleTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("HighScore1"));
     }
 
+    // A left click also fires Fire1; on empty space it only selects the Title button again.
+    [Fact]
+    public void AClickOnEmptySpaceStaysAndFire1ReturnsToTitle()
+    {
+        Load("Scoretitle");
+        Run("frames 90", "click", "frames 130");
+        Assert.Equal("Scoretitle", SceneManager.GetActiveScene().name);
+        Run("button Fire1", "frames 130");
+        Assert.Equal("Title", SceneManager.GetActiveScene().name);
+    }
+
     [Fact]
     public void ResetGameButtonDestroysTheStageGameManagerOrLogsWhenThereIsNone()
     {
