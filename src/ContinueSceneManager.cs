@@ -61,8 +61,8 @@ public class ContinueSceneManager : MonoBehaviour
         if (bgmClip != null)
         {
             audioSource.clip = bgmClip;
-            // The BGM set up here is replaced further down, which restarts it at bgmVolume rather
-            // than the saved BGMVolume.
+            // The BGM set up here is restarted further down, after the start SE, at the same saved
+            // BGMVolume.
             audioSource.volume = savedBgmVolume;
             audioSource.loop = true;
             audioSource.Play();
@@ -89,7 +89,7 @@ public class ContinueSceneManager : MonoBehaviour
         if (bgmClip != null)
         {
             audioSource.clip = bgmClip;
-            audioSource.volume = bgmVolume;
+            audioSource.volume = savedBgmVolume;
             audioSource.loop = true;
             audioSource.Play();
         }

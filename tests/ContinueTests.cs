@@ -114,6 +114,15 @@ public class ContinueTests : GameTest
     }
 
     [Fact]
+    public void TheMusicPlaysAtTheSavedBgmVolume()
+    {
+        PlayerPrefs.SetFloat("BGMVolume", 0.5f);
+        Load("ContinueScene");
+        AudioSource music = Object.FindObjectOfType<ContinueSceneManager>().GetComponents<AudioSource>().Single(a => a.isPlaying && a.clip.name == "continue BGM");
+        Assert.Equal(0.5f, music.volume);
+    }
+
+    [Fact]
     public void BookmarkSelectorResetsTheSelectionWhenContinueOpens()
     {
         PlayerPrefs.SetInt("SelectedBookmark", 4);
