@@ -84,6 +84,7 @@ public class ScoreDisplay : MonoBehaviour
 
         // テキストの表示開始
         StartCoroutine(DisplayScore());
+        StartCoroutine(HideScoreTextAfterDelay());
 
         return score; // スコアを返す
     }
@@ -117,7 +118,8 @@ public class ScoreDisplay : MonoBehaviour
 
     /// <summary>
     /// Spawns a new popup at the item's position, takes its score and destroys the item; it is
-    /// called on the spawning instance, not on the popup.
+    /// called on the spawning instance, not on the popup, whose Initialize moves and clears its
+    /// own text.
     /// </summary>
     public int DisplayScore(Vector3 position, GameObject item)
     {
@@ -137,9 +139,6 @@ public class ScoreDisplay : MonoBehaviour
             }
             // The item is destroyed even when the prefab has no ScoreDisplay and the score is 0.
             Destroy(item);
-            // This moves and clears this instance's own scoreText, not the new popup's; it needs
-            // scoreText assigned or the coroutine throws on its first line.
-            StartCoroutine(HideScoreTextAfterDelay());
             return finalScore; // スコアを返す
         }
         else

@@ -26,6 +26,25 @@ public class StageItemsTests : GameTest
         Assert.Equal(before + spawner.specialItemScore, GameManager.instance.GetScore());
     }
 
+    // The popup's own text drifts up and is cleared; the score display's text stays as it is, or unassigned.
+    [Fact]
+    public void ThePopupClearsItsOwnTextAndLeavesTheDisplaysText()
+    {
+        Load("Stage1");
+        RectTransform text = GameObject.Find("ItemScoreText").GetComponent<RectTransform>();
+        Vector3 start = text.localPosition;
+        Touch(GameObject.Find("Item"));
+        Text popup = GameObject.Find("ScorePopup(Clone)").GetComponentInChildren<Text>();
+        Run("frames 65");
+        Assert.Equal(start, text.localPosition);
+        Assert.Equal("", popup.text);
+
+        Load("Stage1");
+        UnityEngine.Object.FindObjectOfType<ScoreDisplay>().scoreText = null;
+        string log = Logged(() => Touch(GameObject.Find("Item")));
+        Assert.DoesNotContain("Exception", log);
+    }
+
     [Fact]
     public void TenFThenTenDUnlockTheShieldAndCRaisesItForItsDurationDestroyingBulletsThatTouchIt()
     {
