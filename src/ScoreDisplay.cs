@@ -91,7 +91,7 @@ public class ScoreDisplay : MonoBehaviour
 
     /// <summary>
     /// Holds full opacity for 1 second, then fades over the rest of scoreDisplayTime; with the
-    /// default 2 the fade takes 1 second.
+    /// default 2 the fade takes 1 second. The popup is destroyed when the fade ends.
     /// </summary>
     private IEnumerator DisplayScore()
     {
@@ -114,6 +114,7 @@ public class ScoreDisplay : MonoBehaviour
 
         // Lerp stops short of the last frame, so alpha is forced to exactly 0 here.
         canvasGroup.alpha = 0f; // テキストを非表示にする
+        Destroy(gameObject);
     }
 
     /// <summary>
