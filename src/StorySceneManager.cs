@@ -428,7 +428,10 @@ public class StorySceneManager : MonoBehaviour
 
       
 
-        nextIcon.SetActive(false);
+        if (nextIcon != null)
+        {
+            nextIcon.SetActive(false);
+        }
 
         // セリフが空の場合、3秒待機して次のセリフを表示する
         if (string.IsNullOrWhiteSpace(dialogue))
@@ -504,7 +507,10 @@ public class StorySceneManager : MonoBehaviour
             currentCharCount = 0;
         }
 
-        nextIcon.SetActive(true);
+        if (nextIcon != null)
+        {
+            nextIcon.SetActive(true);
+        }
 
         // テキストが完全に表示されたらフラグを立てる
         isTextComplete = true;

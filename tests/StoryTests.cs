@@ -45,6 +45,22 @@ public class StoryTests : GameTest
     }
 
     [Fact]
+    public void WithoutANextIconTheLinesStillTypeOutAndAdvance()
+    {
+        Load("story");
+        string log = Logged(() =>
+        {
+            Run("scene story");
+            UnityEngine.Object.FindObjectOfType<StorySceneManager>().nextIcon = null;
+            Run("frames 200");
+            Assert.Equal("The night the sky fell, \nthe town went quiet.", Shown());
+            Run("press X", "frames 20");
+            Assert.StartsWith("A s", Shown());
+        });
+        Assert.DoesNotContain("Exception", log);
+    }
+
+    [Fact]
     public void BookmarkLineSavesItsIndexOnce()
     {
         PlayerPrefs.SetString("Bookmarks", "1");
