@@ -459,7 +459,9 @@ public class StorySceneManager : MonoBehaviour
             foreach (string word in words)
             {
                 // 現在の行の文字数に次の単語の文字数を加えると1行に収まらない場合は改行する
-                if (currentCharCount + word.Length > this.maxCharactersPerLine)
+                // A line begun past the last one, after the text's own line breaks, also goes
+                // to the next page.
+                if (currentCharCount + word.Length > this.maxCharactersPerLine || currentLine >= this.maxLines)
                 {
                     currentText += "\n"; // 改行
                     currentLine++; // 次の行へ
@@ -504,6 +506,7 @@ public class StorySceneManager : MonoBehaviour
 
             // 改行して次の行に進む
             currentText += "\n";
+            currentLine++;
             currentCharCount = 0;
         }
 

@@ -61,6 +61,18 @@ public class StoryTests : GameTest
     }
 
     [Fact]
+    public void TheTextsOwnLineBreaksCountTowardsAFullPage()
+    {
+        Load("story");
+        Run("scene story");
+        UnityEngine.Object.FindObjectOfType<StorySceneManager>().dialogueEntries[0].text = "One\nTwo\nThree\nFour";
+        Run("frames 200");
+        Assert.Equal("One \nTwo \nThree", Shown());
+        Run("press X", "frames 20");
+        Assert.Equal("Four", Shown());
+    }
+
+    [Fact]
     public void BookmarkLineSavesItsIndexOnce()
     {
         PlayerPrefs.SetString("Bookmarks", "1");
