@@ -337,11 +337,6 @@ public class StorySceneManager : MonoBehaviour
         }
 
         // 初期ズームの設定
-        if (entry.zoomScale != Vector2.zero)
-        {
-            Zoom(entry.zoomScale, entry.startZoomPosition, entry.zoomTime);
-        }
-
         // Start values are applied only when they differ from the defaults of scale 1 and position
         // 0.
         if (entry.startZoomScale != Vector2.one || entry.startZoomPosition != Vector2.zero)
