@@ -150,9 +150,10 @@ public class TitleScreenManager : MonoBehaviour
         // スライダーの値を更新
         if (bgmVolumeSlider != null)
         {
-            // Set before AddListener, so this initial value does not call SetBGMVolume and the
-            // mixer keeps its current level until the slider moves.
+            // Set before AddListener, so this initial value is passed to the mixer by calling
+            // SetBGMVolume directly.
             bgmVolumeSlider.value = savedBGMVolume;
+            SetBGMVolume(savedBGMVolume);
             // SetBGMVolume maps 0–1 to decibels as 20·log10(v): 1 → 0 dB, 0.5 → about −6 dB, 0.1 →
             // −20 dB; 0 gives −Infinity.
             bgmVolumeSlider.onValueChanged.AddListener(SetBGMVolume);
@@ -161,6 +162,7 @@ public class TitleScreenManager : MonoBehaviour
         if (seVolumeSlider != null)
         {
             seVolumeSlider.value = savedSEVolume;
+            SetSEVolume(savedSEVolume);
             seVolumeSlider.onValueChanged.AddListener(SetSEVolume);
         }
 

@@ -142,6 +142,19 @@ public class TitleTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void TheMixerStartsAtTheVolumesTheSlidersShow()
+    {
+        PlayerPrefs.SetFloat("SEVolume", 0.1f);
+        Load("Title");
+        TitleScreenManager title = UnityEngine.Object.FindObjectOfType<TitleScreenManager>();
+        Assert.Equal(0.1f, title.seVolumeSlider.value);
+        Assert.True(title.audioMixer.GetFloat("SE", out float se));
+        Assert.Equal(-20f, se, 3);
+        Assert.True(title.audioMixer.GetFloat("BGM", out float bgm));
+        Assert.Equal(20f * Mathf.Log10(title.bgmVolumeSlider.value), bgm, 3);
+    }
+
+    [Fact]
     public void LogoStarCirclesItsStartAndTheSparkleOrbitsTheLogo()
     {
         Load("Title");
