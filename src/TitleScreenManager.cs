@@ -155,7 +155,7 @@ public class TitleScreenManager : MonoBehaviour
             bgmVolumeSlider.value = savedBGMVolume;
             SetBGMVolume(savedBGMVolume);
             // SetBGMVolume maps 0–1 to decibels as 20·log10(v): 1 → 0 dB, 0.5 → about −6 dB, 0.1 →
-            // −20 dB; 0 gives −Infinity.
+            // −20 dB; 0 is held at the mixer's floor of −80 dB.
             bgmVolumeSlider.onValueChanged.AddListener(SetBGMVolume);
         }
 
@@ -550,7 +550,7 @@ public class TitleScreenManager : MonoBehaviour
 public void SetBGMVolume(float volume)
 {
     // AudioMixerのBGM音量を更新
-    audioMixer.SetFloat("BGM", Mathf.Log10(volume) * 20);
+    audioMixer.SetFloat("BGM", Mathf.Log10(Mathf.Max(volume, 0.0001f)) * 20);
     
     // PlayerPrefsにBGM音量を保存
     PlayerPrefs.SetFloat("BGMVolume", volume);
@@ -560,7 +560,7 @@ public void SetBGMVolume(float volume)
 public void SetSEVolume(float volume)
 {
     // AudioMixerのSE音量を更新
-    audioMixer.SetFloat("SE", Mathf.Log10(volume) * 20);
+    audioMixer.SetFloat("SE", Mathf.Log10(Mathf.Max(volume, 0.0001f)) * 20);
     
     // PlayerPrefsにSE音量を保存
     PlayerPrefs.SetFloat("SEVolume", volume);
