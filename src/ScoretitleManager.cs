@@ -123,20 +123,20 @@ public class ScoretitleManager : MonoBehaviour
             }
 
             // 今回のスコアがTOP10入りか確認
-            if (highScores[i] == lastScore)
+            if (lastScore > 0 && highScores[i] == lastScore)
             {
-                // A lastScore of 0 matches every empty slot, so all empty rows blink.
+                // A lastScore of 0 is no entry, so it matches no row, not the empty ones.
                 StartCoroutine(BlinkText(scoreTexts[i]));
             }
 
             // ハイスコア入りの判定
-            if (i == 0 && highScores[i] == lastScore)
+            if (i == 0 && lastScore > 0 && highScores[i] == lastScore)
             {
                 isNewHighScore = true;
             }
 
             // TOP10入りの判定（2位から10位まで）
-            if (i >= 1 && i <= 9 && highScores[i] == lastScore)
+            if (i >= 1 && i <= 9 && lastScore > 0 && highScores[i] == lastScore)
             {
                 isTopTenScore = true;
             }
