@@ -437,6 +437,8 @@ public class TitleScreenManager : MonoBehaviour
 
     private IEnumerator LoadBossRUSHScene()
     {
+        // Disabled until the scene changes, so a second press cannot start another load.
+        hiddenButton.GetComponent<Button>().interactable = false;
         PlayButtonSE();
 
         // The 0.5 s wait lets the button sound play before the scene changes.
