@@ -62,6 +62,7 @@ public class StorySceneManager : MonoBehaviour
     private GameObject activeParticleEffect; // 現在アクティブなパーティクルエフェクトのオブジェクト
     private GameObject currentBackgroundPrefab; // 現在のBGプレハブオブジェクトの参照
     public GameObject nextIcon; // テキスト表示完了時に表示するアイコン
+    private Coroutine typingCoroutine; // the TypeDialogue writing into dialogueText
 
     void Start()
     {
@@ -183,8 +184,7 @@ public class StorySceneManager : MonoBehaviour
         }  
 
         
-        // Skip runs even while text is still typing, so the running TypeDialogue coroutine keeps
-        // writing into the same Text object.
+        // Skip runs even while text is still typing; the entry it shows replaces the typing one.
         if (Input.GetKeyDown(KeyCode.Escape) || Input.GetButtonDown("exit"))
         {
             SkipToNextJumpScene();
@@ -368,9 +368,12 @@ public class StorySceneManager : MonoBehaviour
             voiceAudioSource.Play();
         }
 
-        // Earlier TypeDialogue coroutines are not stopped, so a new entry shown while one is still
-        // typing leaves two writers on dialogueText.
-        StartCoroutine(TypeDialogue(entry.text, entry.textSpeed));
+        // The entry still typing is stopped, so only the new one writes into dialogueText.
+        if (typingCoroutine != null)
+        {
+            StopCoroutine(typingCoroutine);
+        }
+        typingCoroutine = StartCoroutine(TypeDialogue(entry.text, entry.textSpeed));
 
 
 
