@@ -61,8 +61,8 @@ public class ContinueSceneManager : MonoBehaviour
         if (bgmClip != null)
         {
             audioSource.clip = bgmClip;
-            // The BGM set up here is replaced further down, which restarts it at bgmVolume rather
-            // than the saved BGMVolume.
+            // The BGM set up here is restarted further down, after the start SE, at the same saved
+            // BGMVolume.
             audioSource.volume = savedBgmVolume;
             audioSource.loop = true;
             audioSource.Play();
@@ -89,7 +89,7 @@ public class ContinueSceneManager : MonoBehaviour
         if (bgmClip != null)
         {
             audioSource.clip = bgmClip;
-            audioSource.volume = bgmVolume;
+            audioSource.volume = savedBgmVolume;
             audioSource.loop = true;
             audioSource.Play();
         }
@@ -167,7 +167,9 @@ public class ContinueSceneManager : MonoBehaviour
         }
 
         // Xキーで決定操作を追加
-        if (Input.GetButtonDown("Fire1") || Input.GetKeyDown(KeyCode.X))
+        // Fire1 also fires on the left mouse button, whose clicks the EventSystem already delivers
+        // to the button under the pointer, so only its key submits the selection.
+        if ((Input.GetButtonDown("Fire1") && !Input.GetMouseButtonDown(0)) || Input.GetKeyDown(KeyCode.X))
         {
             GameObject currentSelected = EventSystem.current.currentSelectedGameObject;
             if (currentSelected != null)

@@ -84,13 +84,14 @@ public class ScoreDisplay : MonoBehaviour
 
         // テキストの表示開始
         StartCoroutine(DisplayScore());
+        StartCoroutine(HideScoreTextAfterDelay());
 
         return score; // スコアを返す
     }
 
     /// <summary>
     /// Holds full opacity for 1 second, then fades over the rest of scoreDisplayTime; with the
-    /// default 2 the fade takes 1 second.
+    /// default 2 the fade takes 1 second. The popup is destroyed when the fade ends.
     /// </summary>
     private IEnumerator DisplayScore()
     {
@@ -113,11 +114,13 @@ public class ScoreDisplay : MonoBehaviour
 
         // Lerp stops short of the last frame, so alpha is forced to exactly 0 here.
         canvasGroup.alpha = 0f; // テキストを非表示にする
+        Destroy(gameObject);
     }
 
     /// <summary>
     /// Spawns a new popup at the item's position, takes its score and destroys the item; it is
-    /// called on the spawning instance, not on the popup.
+    /// called on the spawning instance, not on the popup, whose Initialize moves and clears its
+    /// own text.
     /// </summary>
     public int DisplayScore(Vector3 position, GameObject item)
     {
@@ -137,9 +140,6 @@ public class ScoreDisplay : MonoBehaviour
             }
             // The item is destroyed even when the prefab has no ScoreDisplay and the score is 0.
             Destroy(item);
-            // This moves and clears this instance's own scoreText, not the new popup's; it needs
-            // scoreText assigned or the coroutine throws on its first line.
-            StartCoroutine(HideScoreTextAfterDelay());
             return finalScore; // スコアを返す
         }
         else

@@ -62,6 +62,7 @@ public class StorySceneManager : MonoBehaviour
     private GameObject activeParticleEffect; // 現在アクティブなパーティクルエフェクトのオブジェクト
     private GameObject currentBackgroundPrefab; // 現在のBGプレハブオブジェクトの参照
     public GameObject nextIcon; // テキスト表示完了時に表示するアイコン
+    private Coroutine typingCoroutine; // the TypeDialogue writing into dialogueText
 
     void Start()
     {
@@ -183,8 +184,7 @@ public class StorySceneManager : MonoBehaviour
         }  
 
         
-        // Skip runs even while text is still typing, so the running TypeDialogue coroutine keeps
-        // writing into the same Text object.
+        // Skip runs even while text is still typing; the entry it shows replaces the typing one.
         if (Input.GetKeyDown(KeyCode.Escape) || Input.GetButtonDown("exit"))
         {
             SkipToNextJumpScene();
@@ -337,11 +337,6 @@ public class StorySceneManager : MonoBehaviour
         }
 
         // 初期ズームの設定
-        if (entry.zoomScale != Vector2.zero)
-        {
-            Zoom(entry.zoomScale, entry.startZoomPosition, entry.zoomTime);
-        }
-
         // Start values are applied only when they differ from the defaults of scale 1 and position
         // 0.
         if (entry.startZoomScale != Vector2.one || entry.startZoomPosition != Vector2.zero)
@@ -373,9 +368,12 @@ public class StorySceneManager : MonoBehaviour
             voiceAudioSource.Play();
         }
 
-        // Earlier TypeDialogue coroutines are not stopped, so a new entry shown while one is still
-        // typing leaves two writers on dialogueText.
-        StartCoroutine(TypeDialogue(entry.text, entry.textSpeed));
+        // The entry still typing is stopped, so only the new one writes into dialogueText.
+        if (typingCoroutine != null)
+        {
+            StopCoroutine(typingCoroutine);
+        }
+        typingCoroutine = StartCoroutine(TypeDialogue(entry.text, entry.textSpeed));
 
 
 
@@ -428,7 +426,10 @@ public class StorySceneManager : MonoBehaviour
 
       
 
-        nextIcon.SetActive(false);
+        if (nextIcon != null)
+        {
+            nextIcon.SetActive(false);
+        }
 
         // セリフが空の場合、3秒待機して次のセリフを表示する
         if (string.IsNullOrWhiteSpace(dialogue))
@@ -456,7 +457,9 @@ public class StorySceneManager : MonoBehaviour
             foreach (string word in words)
             {
                 // 現在の行の文字数に次の単語の文字数を加えると1行に収まらない場合は改行する
-                if (currentCharCount + word.Length > this.maxCharactersPerLine)
+                // A line begun past the last one, after the text's own line breaks, also goes
+                // to the next page.
+                if (currentCharCount + word.Length > this.maxCharactersPerLine || currentLine >= this.maxLines)
                 {
                     currentText += "\n"; // 改行
                     currentLine++; // 次の行へ
@@ -501,10 +504,14 @@ public class StorySceneManager : MonoBehaviour
 
             // 改行して次の行に進む
             currentText += "\n";
+            currentLine++;
             currentCharCount = 0;
         }
 
-        nextIcon.SetActive(true);
+        if (nextIcon != null)
+        {
+            nextIcon.SetActive(true);
+        }
 
         // テキストが完全に表示されたらフラグを立てる
         isTextComplete = true;

@@ -150,17 +150,19 @@ public class TitleScreenManager : MonoBehaviour
         // スライダーの値を更新
         if (bgmVolumeSlider != null)
         {
-            // Set before AddListener, so this initial value does not call SetBGMVolume and the
-            // mixer keeps its current level until the slider moves.
+            // Set before AddListener, so this initial value is passed to the mixer by calling
+            // SetBGMVolume directly.
             bgmVolumeSlider.value = savedBGMVolume;
+            SetBGMVolume(savedBGMVolume);
             // SetBGMVolume maps 0–1 to decibels as 20·log10(v): 1 → 0 dB, 0.5 → about −6 dB, 0.1 →
-            // −20 dB; 0 gives −Infinity.
+            // −20 dB; 0 is held at the mixer's floor of −80 dB.
             bgmVolumeSlider.onValueChanged.AddListener(SetBGMVolume);
         }
 
         if (seVolumeSlider != null)
         {
             seVolumeSlider.value = savedSEVolume;
+            SetSEVolume(savedSEVolume);
             seVolumeSlider.onValueChanged.AddListener(SetSEVolume);
         }
 
@@ -226,8 +228,10 @@ public class TitleScreenManager : MonoBehaviour
            // EventSystemがnullでない場合
         if (EventSystem.current != null)
         {
-            // Fire1 submits only while the active scene is Title; X works in any scene.
-            if (Input.GetButtonDown("Fire1"))
+            // Fire1 submits only while the active scene is Title; X works in any scene. A left
+            // click also fires Fire1 but is left to the EventSystem, which clicks the button under
+            // the pointer.
+            if (Input.GetButtonDown("Fire1") && !Input.GetMouseButtonDown(0))
             {
                 Debug.Log("Fire1ボタンが押されました");
                 HandleButtonSelection();
@@ -433,6 +437,8 @@ public class TitleScreenManager : MonoBehaviour
 
     private IEnumerator LoadBossRUSHScene()
     {
+        // Disabled until the scene changes, so a second press cannot start another load.
+        hiddenButton.GetComponent<Button>().interactable = false;
         PlayButtonSE();
 
         // The 0.5 s wait lets the button sound play before the scene changes.
@@ -546,7 +552,7 @@ public class TitleScreenManager : MonoBehaviour
 public void SetBGMVolume(float volume)
 {
     // AudioMixerのBGM音量を更新
-    audioMixer.SetFloat("BGM", Mathf.Log10(volume) * 20);
+    audioMixer.SetFloat("BGM", Mathf.Log10(Mathf.Max(volume, 0.0001f)) * 20);
     
     // PlayerPrefsにBGM音量を保存
     PlayerPrefs.SetFloat("BGMVolume", volume);
@@ -556,7 +562,7 @@ public void SetBGMVolume(float volume)
 public void SetSEVolume(float volume)
 {
     // AudioMixerのSE音量を更新
-    audioMixer.SetFloat("SE", Mathf.Log10(volume) * 20);
+    audioMixer.SetFloat("SE", Mathf.Log10(Mathf.Max(volume, 0.0001f)) * 20);
     
     // PlayerPrefsにSE音量を保存
     PlayerPrefs.SetFloat("SEVolume", volume);
