@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -230,7 +231,7 @@ public class ContinueSceneManager : MonoBehaviour
             }
             else
             {
-                TMPro.TextMeshProUGUI buttonTextMesh = newButton.GetComponentInChildren<TMPro.TextMeshProUGUI>();
+                TextMeshProUGUI buttonTextMesh = newButton.GetComponentInChildren<TextMeshProUGUI>();
                 if (buttonTextMesh != null)
                 {
                     buttonTextMesh.text = "STAGE " + displayIndex;

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Audio;
 
 /// <summary>
 /// Drives an enemy's attack loop: waits for a tagged player, then every cycle pauses movement,
@@ -31,7 +32,7 @@ public class EnemyShooting : MonoBehaviour
     private Coroutine shootAtPlayerCoroutine;
     public Sprite warningSprite;
     public AudioClip warningSound;
-    public UnityEngine.Audio.AudioMixerGroup soundEffectsGroup;
+    public AudioMixerGroup soundEffectsGroup;
 
     private AudioSource audioSource;
     private Animator animator;
@@ -772,7 +773,7 @@ public class EnemyShooting : MonoBehaviour
                         if (rb != null)
                         {
                             // 子彈斜向射擊
-                            float angle = UnityEngine.Random.Range(50f, 80f);
+                            float angle = Random.Range(50f, 80f);
                             Vector2 fireDirection = Quaternion.Euler(0, 0, angle) * Vector2.left;
                             rb.velocity = fireDirection * bulletSpeed;
                         }

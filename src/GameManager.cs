@@ -113,7 +113,7 @@ public class GameManager : MonoBehaviour
         if (scoreText == null)
         {
             // Throws if no object named ScoreText exists or it has no Text component.
-            scoreText = GameObject.Find("ScoreText").GetComponent<UnityEngine.UI.Text>();
+            scoreText = GameObject.Find("ScoreText").GetComponent<Text>();
         }
         UpdateScoreText(); // スコア表示をリセット
         enemyManager = FindObjectOfType<EnemyManager>();

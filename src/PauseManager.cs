@@ -7,10 +7,10 @@ public class PauseManager : MonoBehaviour
 
     void Start()
     {
-        soundEffectPlayer = UnityEngine.Object.FindObjectOfType<SoundEffectPlayer>();
+        soundEffectPlayer = FindObjectOfType<SoundEffectPlayer>();
         if (soundEffectPlayer == null)
         {
-            UnityEngine.Debug.LogError("SoundEffectPlayer not found in the scene!");
+            Debug.LogError("SoundEffectPlayer not found in the scene!");
         }
     }
 

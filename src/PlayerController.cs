@@ -64,10 +64,10 @@ public class PlayerController : MonoBehaviour
             lifeManager.InitializeLives(playerLife);
         }
 
-        soundEffectPlayer = UnityEngine.Object.FindObjectOfType<SoundEffectPlayer>();
+        soundEffectPlayer = FindObjectOfType<SoundEffectPlayer>();
         if (soundEffectPlayer == null)
         {
-            UnityEngine.Debug.LogError("SoundEffectPlayer component is missing in the scene.");
+            Debug.LogError("SoundEffectPlayer component is missing in the scene.");
         }
 
         // Starting one interval in the past makes the first shot pass the cooldown check at time
@@ -411,7 +411,7 @@ public class PlayerController : MonoBehaviour
         // Itemレイヤーに当たった場合の処理
         if (other.gameObject.layer == LayerMask.NameToLayer("Item"))
         {
-            UnityEngine.Debug.Log("Item collected!");
+            Debug.Log("Item collected!");
 
             // ItemSpawnerインスタンスを取得する
             ItemSpawner itemSpawner = FindObjectOfType<ItemSpawner>();
@@ -425,7 +425,7 @@ public class PlayerController : MonoBehaviour
             }
             else
             {
-                UnityEngine.Debug.LogError("ItemSpawner component not found in the scene.");
+                Debug.LogError("ItemSpawner component not found in the scene.");
             }
 
             // アイテム取得音を鳴らす

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class PlayerShield : MonoBehaviour
 {
@@ -14,7 +15,7 @@ public class PlayerShield : MonoBehaviour
     private Coroutine shieldCoroutine; // 実行中のシールドコルーチン
 
     // シールド時間表示用スライダー
-    public UnityEngine.UI.Slider shieldDurationSlider;
+    public Slider shieldDurationSlider;
     // スライダーの親オブジェクトを指定するフィールド
     public GameObject shieldDurationSliderObject;
 
@@ -41,7 +42,7 @@ public class PlayerShield : MonoBehaviour
         playerCollider = GetComponent<Collider2D>();
         if (playerCollider == null)
         {
-            UnityEngine.Debug.LogError("Player does not have a Collider2D component.");
+            Debug.LogError("Player does not have a Collider2D component.");
         }
 
         // 開始時にスライダーオブジェクトを非表示にし、値を0にする
@@ -67,7 +68,7 @@ public class PlayerShield : MonoBehaviour
                 fire2PressCount++;
                 if (fire2PressCount >= 10)
                 {
-                    UnityEngine.Debug.Log("Fire2ボタンが10回押されました (FキーまたはFire2)");
+                    Debug.Log("Fire2ボタンが10回押されました (FキーまたはFire2)");
                 }
             }
             if (fire2PressCount >= 10)
@@ -77,7 +78,7 @@ public class PlayerShield : MonoBehaviour
                     fire3PressCount++;
                     if (fire3PressCount >= 10)
                     {
-                        UnityEngine.Debug.Log("Fire3ボタンが10回押され、隠しコマンドが完了しました (DキーまたはFire3)");
+                        Debug.Log("Fire3ボタンが10回押され、隠しコマンドが完了しました (DキーまたはFire3)");
                         isHiddenCommandComplete = true;
                         // 隠しコマンド完了時にテキストPrefabをインスタンス化してスクロールアニメーションを開始
                         if (shieldTextPrefab != null)
@@ -158,12 +159,12 @@ public class PlayerShield : MonoBehaviour
             }
             else
             {
-                UnityEngine.Debug.LogError("Shield prefab does not have a Collider2D component!");
+                Debug.LogError("Shield prefab does not have a Collider2D component!");
             }
         }
         else
         {
-            UnityEngine.Debug.LogError("Shield prefab is not assigned!");
+            Debug.LogError("Shield prefab is not assigned!");
         }
 
         // スライダーオブジェクトを表示

@@ -69,7 +69,7 @@ public class SceneFader : MonoBehaviour
         if (sceneName == "Exit")
         {
             // アプリケーションを終了
-            UnityEngine.Application.Quit();
+            Application.Quit();
         }
         else
         {

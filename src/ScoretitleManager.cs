@@ -4,6 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// Results screen: reveals the saved top ten line by line, blinks the entry matching the last run
@@ -64,7 +65,7 @@ public class ScoretitleManager : MonoBehaviour
         // to the button under the pointer, so only its key submits the selection.
         if ((Input.GetButtonDown("Fire1") && !Input.GetMouseButtonDown(0)) || Input.GetKeyDown(KeyCode.X))
         {
-            GameObject currentObject = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+            GameObject currentObject = EventSystem.current.currentSelectedGameObject;
             if (currentObject != null)
             {
                 Button button = currentObject.GetComponent<Button>();
@@ -82,9 +83,9 @@ public class ScoretitleManager : MonoBehaviour
         {
             // A click on empty space drops the UI selection, so the return button is reselected to
             // keep keyboard and pad input working.
-            if (UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == null && returnToTitleButton != null)
+            if (EventSystem.current.currentSelectedGameObject == null && returnToTitleButton != null)
             {
-                UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(returnToTitleButton.gameObject);
+                EventSystem.current.SetSelectedGameObject(returnToTitleButton.gameObject);
             }
         }
     }

@@ -208,7 +208,7 @@ public class TitleScreenManager : MonoBehaviour
         // Reselects newGameButton whenever focus is lost, so keys and pad always have a target;
         // skipped while the left mouse button is held so a click in progress is not taken over.
         // newGameButton must be assigned.
-        if (EventSystem.current.currentSelectedGameObject == null && !isContinueButtonClicked && !UnityEngine.Input.GetMouseButton(0)) // マウスボタンが押されている場合はnewGameButtonを選択しない
+        if (EventSystem.current.currentSelectedGameObject == null && !isContinueButtonClicked && !Input.GetMouseButton(0)) // マウスボタンが押されている場合はnewGameButtonを選択しない
         {
             EventSystem.current.SetSelectedGameObject(newGameButton.gameObject);
             Debug.Log("newGameButtonが選択されました");
