@@ -235,7 +235,7 @@ public class EnemyManager : MonoBehaviour
            for (int i = 0; i < blockSettings.initialBlockCount; i++)
             {
                 // Parented to the manager, so destroying the manager removes the tiles too.
-                newBlocks[i] = Instantiate(blockPrefab, spawnPosition + new Vector3(i * blockWidth, 0, 0), Quaternion.identity, this.transform);
+                newBlocks[i] = Instantiate(blockPrefab, spawnPosition + new Vector3(i * blockWidth, 0, 0), Quaternion.identity, transform);
                 if (fadeIn)
                 {
                     SetBlockAlpha(newBlocks[i], 0); // 初期状態は完全に透明

@@ -315,13 +315,13 @@ if (enemyShooting == null || !enemyShooting.IsShooting)
         rb.velocity = Vector2.zero; // 移動を停止
         // Disabling the component stops Update and FixedUpdate, but coroutines already started on
         // it keep running.
-        this.enabled = false; // このスクリプトを無効化
+        enabled = false; // このスクリプトを無効化
     }
 
     // 敵の移動を再開
     public void ResumeMovement()
     {
-        this.enabled = true; // このスクリプトを再び有効化
+        enabled = true; // このスクリプトを再び有効化
     }
 
     IEnumerator JumpCooldown()

@@ -324,16 +324,16 @@ public class StorySceneManager : MonoBehaviour
 
         // BGM restarts only when the clip changes, so consecutive entries with the same clip play
         // on without a break.
-        if (entry.bgm != null && this.bgmAudioSource.clip != entry.bgm)
+        if (entry.bgm != null && bgmAudioSource.clip != entry.bgm)
         {
-            this.bgmAudioSource.clip = entry.bgm;
-            this.bgmAudioSource.Play();
+            bgmAudioSource.clip = entry.bgm;
+            bgmAudioSource.Play();
         }
 
         if (entry.se != null)
         {
-            this.seAudioSource.clip = entry.se;
-            this.seAudioSource.Play();
+            seAudioSource.clip = entry.se;
+            seAudioSource.Play();
         }
 
         // 初期ズームの設定
@@ -459,14 +459,14 @@ public class StorySceneManager : MonoBehaviour
                 // 現在の行の文字数に次の単語の文字数を加えると1行に収まらない場合は改行する
                 // A line begun past the last one, after the text's own line breaks, also goes
                 // to the next page.
-                if (currentCharCount + word.Length > this.maxCharactersPerLine || currentLine >= this.maxLines)
+                if (currentCharCount + word.Length > maxCharactersPerLine || currentLine >= maxLines)
                 {
                     currentText += "\n"; // 改行
                     currentLine++; // 次の行へ
                     currentCharCount = 0; // 次の行の文字数リセット
 
                     // 次の行が最大行数に達する場合、次のページへ移動し行数を初期化
-                    if (currentLine >= this.maxLines)
+                    if (currentLine >= maxLines)
                     {
                         // すぐにテキストがフェードアウトするのを防ぐため、Aボタンが押されるまで待機する
                         yield return new WaitUntil(() => Input.GetKeyDown(KeyCode.X) || Input.GetButtonDown("Fire1"));
