@@ -854,7 +854,7 @@ public class EnemyShooting : MonoBehaviour
 
             if (rb != null)
             {
-                rb.velocity = shootDirection * (bulletSpeed / 1.0f);
+                rb.velocity = shootDirection * bulletSpeed;
                 rb.isKinematic = false;  // 確保剛體不是運動學剛體
                 rb.simulated = true;     // 確保剛體模擬啟用
 

@@ -100,11 +100,11 @@ public class PlayerShield : MonoBehaviour
         }
 
         // isHiddenCommandCompleteが true になった後のシールド起動判定のみ
-        if ((Input.GetKeyDown(KeyCode.C) || Input.GetButtonDown("Jump")))
+        if (Input.GetKeyDown(KeyCode.C) || Input.GetButtonDown("Jump"))
         {
             // A new shield starts only when none is active and no instance remains, so repeated
             // presses never stack durations.
-            if (!isShieldActive && shieldInstance == null && !isShieldActive && shieldInstance == null)
+            if (!isShieldActive && shieldInstance == null)
             {
                 shieldCoroutine = StartCoroutine(ActivateShield());
             }

@@ -102,8 +102,6 @@ public class ScoreDisplay : MonoBehaviour
         float fadeDuration = scoreDisplayTime - 1f;
         // If scoreDisplayTime is 1 or less, fadeDuration is zero or negative, the loop is skipped
         // and the text vanishes right after the hold.
-        float fadeOutSpeed = 1f / fadeDuration;
-
         float elapsedTime = 0f;
         while (elapsedTime < fadeDuration)
         {
