@@ -194,9 +194,9 @@ public class ContinueSceneManager : MonoBehaviour
         Debug.Log("Loaded Bookmarks: " + string.Join(",", bookmarks));
         Debug.Log("Bookmarks Count: " + bookmarks.Count);
 
-        // This is the number of columns. Buttons fill left to right, then go down a row; the
-        // seventh button (i of 6) is at row 1, column 1, which is (-150, 100).
-        int rowCount = 5; // 1行あたり5列
+        // Buttons fill left to right, then go down a row; the seventh button (i of 6) is at row 1,
+        // column 1, which is (-150, 100).
+        int columnCount = 5; // 1行あたり5列
         float buttonSpacingX = 150f; // ボタンの横の間隔
         float buttonSpacingY = 100f; // ボタンの縦の間隔
         Vector2 startPosition = new Vector2(-300f, 200f); // 開始位置
@@ -258,8 +258,8 @@ public class ContinueSceneManager : MonoBehaviour
                 Debug.LogError("Button component not found in BookmarkButtonPrefab");
             }
 
-            int row = i / rowCount;
-            int col = i % rowCount;
+            int row = i / columnCount;
+            int col = i % columnCount;
             Vector2 position = startPosition + new Vector2(col * buttonSpacingX, -row * buttonSpacingY);
             RectTransform rectTransform = newButton.GetComponent<RectTransform>();
             rectTransform.anchorMin = new Vector2(0.5f, 0.5f);

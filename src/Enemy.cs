@@ -16,7 +16,7 @@ public class Enemy : MonoBehaviour
     private KnockbackHandler knockbackHandler;
     private SoundEffectPlayer soundEffectPlayer;
     private EnemyMovement enemyMovement; // EnemyMovementのインスタンス
-    private int typeKmaxHitPoints; // 初期HPを保存する変数
+    private int initialHitPoints; // 初期HPを保存する変数
     private bool hasDisplayedHalfLifeMessage = false; // 半分以下のメッセージを表示したかどうかを追跡するフラグ
     private bool hasDisplayedLowLifeMessage = false; // 20%以下のメッセージを表示したかどうかを追跡するフラグ
 
@@ -32,7 +32,7 @@ public class Enemy : MonoBehaviour
         enemyManager = FindObjectOfType<EnemyManager>();
         soundEffectPlayer = GetComponent<SoundEffectPlayer>(); // SoundEffectPlayer コンポーネントを取得
         enemyMovement = GetComponent<EnemyMovement>(); // EnemyMovementコンポーネントを取得
-        typeKmaxHitPoints = hitPoints; // 初期HPを保存（変更不可）
+        initialHitPoints = hitPoints; // 初期HPを保存（変更不可）
 
         // サウンドの検出確認
         if (soundEffectPlayer == null)
@@ -69,8 +69,8 @@ public class Enemy : MonoBehaviour
         GameManager.instance.AddScore(10);
 
         
-        // typeKmaxHitPointsを基に半分以下のしきい値を計算
-        if (hitPoints <= typeKmaxHitPoints * 0.5 && !hasDisplayedHalfLifeMessage && !hasSpawnedAdditionalEnemies)
+        // initialHitPointsを基に半分以下のしきい値を計算
+        if (hitPoints <= initialHitPoints * 0.5 && !hasDisplayedHalfLifeMessage && !hasSpawnedAdditionalEnemies)
         {
             if (enemyMovement != null)
             {
@@ -87,7 +87,7 @@ public class Enemy : MonoBehaviour
 
         // The flag is set only when EnemyMovement exists, so without it this check runs again on
         // every later hit and does nothing.
-        if (hitPoints <= typeKmaxHitPoints * 0.2 && !hasDisplayedLowLifeMessage)
+        if (hitPoints <= initialHitPoints * 0.2 && !hasDisplayedLowLifeMessage)
         {
             if (enemyMovement != null)
             {

@@ -759,8 +759,8 @@ public class EnemyShooting : MonoBehaviour
                     }
 
                     // 定義射擊持續時間
-                    float shotInterval = 0.2f;  // 射擊持續 0.2 秒
-                    float endTime = Time.time + shotInterval;
+                    float shootingDuration = 0.2f;  // 射擊持續 0.2 秒
+                    float endTime = Time.time + shootingDuration;
                     int bulletCount = 0;
 
                     // 不斷射擊直到時間結束
